@@ -2823,23 +2823,4 @@ namespace BelreRo
 		}
 		#endregion
 	}
-	///////////////////////////////////////////////////////////////////////////////////////////////////
-	// 静载数据文件状态
-	public struct JyFileStatus
-	{
-		/// <summary>
-		/// Filled by GetJyFileStatus. The 0/1 short fields stand for flags.
-		/// </summary>
-		public short IsFiveS;			// 静载数据文件里记录数据是否有5S法起点
-		public float MaxS;				// 最大位移(mm)
-		public float RealMaxLoad;		// 荷载最大值
-		public short IsNegativeS;		// 是否有负的沉降位移
-		public DateTime LastLoadTime;	// 最后一级加载记录时间
-		public DateTime UnLoadTime;		// 第一级卸载记录时间
-		public short IsUnLoad;			// 是否有卸载数据
-		public short IsUnLoadZero;		// 卸载数据是否回归0
-		public DateTime LastTime;		// 试验记录时间
-		public int RecordCount;			// 记录个数
-		public short IsModifyData;		// 数据是否修改过
-	}
 }
