@@ -2761,12 +2761,12 @@ namespace BelreRo
 					rd.sAverage = BitConverter.ToDouble(data, nPos);
 					nPos += 8;
 					// A new QGrade value starts a new grade, and times restart from that grade's
-					// start. Sample indices read back start at 0 within each grade.
+					// start. Sample indices read back start at 1 within each grade.
 					if (nGrade != rd.QGrade)
 					{
 						gradeTime = sampleTime;
 						nGrade = rd.QGrade;
-						nIndex = 0;
+						nIndex = 1;
 					}
 					else
 					{
