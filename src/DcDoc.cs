@@ -714,6 +714,7 @@ namespace BelreRo
             this.isWp = GetKsWpInstrument(this.MachineId);
             /*高应变的相关属性 end*/
 
+            int resultChannelId = this.ChannelId;
             this.Channel = new ChannelData[channelData.Rows.Count];
             for (int i = 0; i < this.Channel.Length; i++)
             {
@@ -726,9 +727,9 @@ namespace BelreRo
                 this.Channel[i] = new ChannelData(channelData.Rows[i], this.IsHighStrainTest,this.isWp, this.ChannelId,this.IsShowSource,ft_time);
                 // ChannelId arrives as a database channel Id from the result row and is replaced
                 // here by the array index of the matching channel, which Curve.SelectChannel later
-                // uses as an index. Each channel receives the value ChannelId holds at the moment
-                // it is built.
-                if (this.ChannelId == this.Channel[i].Id)
+                // uses as an index. Each Id is compared with the Id the result row gave, so a
+                // later channel whose Id equals the index found does not take its place.
+                if (resultChannelId == this.Channel[i].Id)
                 {
                     this.ChannelId = i;
                 }

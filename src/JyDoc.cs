@@ -1160,7 +1160,7 @@ namespace BelreRo
 						{
 							dr[string.Format("位移通道{0:D}↓", k + 1)] = reCord.fS[k];
 						}
-						if (m_JyDataInfo.SensorUp[k])
+						if (m_JyDataInfo.SensorUp[k] && reCord.fUpS[k].HasValue)
 						{
 							dr[string.Format("位移通道{0:D}↑", k + 1)] = reCord.fUpS[k];
 						}

@@ -84,7 +84,7 @@ namespace BelreRo.Tests
             return t;
         }
 
-        public static DataTable DcResult(int channelId)
+        public static DataTable DcResult(int channelId, float defect = 5f)
         {
             DataTable t = new DataTable("DcResult");
             t.Columns.Add("ChannelId", typeof(int));
@@ -95,7 +95,7 @@ namespace BelreRo.Tests
             t.Columns.Add("PileDefect3", typeof(float));
             t.Columns.Add("PileGrade", typeof(byte));
             t.Columns.Add("Integrity", typeof(string));
-            t.Rows.Add(channelId, 12f, (short)4000, 5f, 0f, 0f, (byte)2, "II");
+            t.Rows.Add(channelId, 12f, (short)4000, defect, 0f, 0f, (byte)2, "II");
             return t;
         }
         #endregion
@@ -237,8 +237,8 @@ namespace BelreRo.Tests
         }
 
         /// <summary>
-        /// The same curve as KsGrades as records: each grade a stale reading (RecordId lower,
-        /// settlement 9) then the one that stands.
+        /// The same curve as KsGrades as records: each grade has a stale reading too (RecordId
+        /// lower, settlement 9), after the one that stands in even grades and before it in odd.
         /// </summary>
         public static DataTable KsRecords()
         {
@@ -256,8 +256,9 @@ namespace BelreRo.Tests
             for (int i = 0; i < 5; i++)
             {
                 float s = 0.1f * i * i + 0.2f * i;
+                if (i % 2 == 1) t.Rows.Add(i * 10f, i * 1f, i * 1f, 9f, 9f, 9f, (byte)i, 2 * i + 1, (short)1, Start.AddMinutes(i));
                 t.Rows.Add(i * 10f, i * 1f, i * 1f, s, s, s, (byte)i, 2 * i + 2, (short)2, Start.AddMinutes(i));
-                t.Rows.Add(i * 10f, i * 1f, i * 1f, 9f, 9f, 9f, (byte)i, 2 * i + 1, (short)1, Start.AddMinutes(i));
+                if (i % 2 == 0) t.Rows.Add(i * 10f, i * 1f, i * 1f, 9f, 9f, 9f, (byte)i, 2 * i + 1, (short)1, Start.AddMinutes(i));
             }
             return t;
         }

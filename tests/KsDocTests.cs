@@ -1,0 +1,33 @@
+using System;
+using System.Data;
+using Xunit;
+
+namespace BelreRo.Tests
+{
+    public class KsDocTests
+    {
+        [Fact]
+        public void ShortTablesAndUnknownTypesAreRefused()
+        {
+            DataTable one = Tables.KsGrades();
+            while (one.Rows.Count > 1) one.Rows.RemoveAt(1);
+
+            Assert.Throws<ArgumentNullException>(() => new KsDoc(one, 2));
+            Assert.Throws<ArgumentNullException>(() => new KsDoc((DataTable)null));
+            Assert.Throws<ArgumentNullException>(() => new KsDoc(Tables.KsGrades(), 3));
+            Assert.Throws<ArgumentNullException>(() => new KsDoc(Tables.KsRecords(), (DataRow)null));
+        }
+
+        [Theory]
+        [InlineData(400000, 400f, 0.5)]
+        [InlineData(500, 0.5f, 2.6742)]
+        public void StoredKdjRealOverridesTheFit(int kdjReal, float realKdj, double sigma)
+        {
+            KsDoc doc = new KsDoc(Tables.KsRecords(), Tables.KsBasic(kdjReal));
+
+            Assert.Equal(realKdj, doc.RealKdj);
+            // Below 1 the stored value is kept, but sigma stays the fitted one.
+            Assert.Equal(sigma, doc.Sigma, 4);
+        }
+    }
+}
