@@ -162,7 +162,7 @@ namespace BelreRo.Tests
             Assert.Equal(4.15f, source.Rows[13]["位移通道1↓"]);
             Assert.False(source.Columns.Contains("位移通道3↓"));
             DataTable load = doc.MakeLoadTable();
-            Assert.Equal(new object[] { 5, 0.2f, 2.2f, 4.25f, 6.2f, 17.2f }, Round(load.Rows[1].ItemArray));
+            Assert.Equal(new object[] { 5, 0.2f, 2.2f, 4.25f, 6.2f, 17.2f }, Tables.Round(load.Rows[1].ItemArray));
             DataTable unload = doc.MakeUnloadTable();
             Assert.Equal(new[] { "时间", "600", "0" }, new[] { unload.Columns[0].ColumnName, unload.Columns[1].ColumnName, unload.Columns[2].ColumnName });
             Assert.Equal(6, unload.Rows.Count);
@@ -190,8 +190,8 @@ namespace BelreRo.Tests
             Assert.Equal("P1\0", Encoding.ASCII.GetString(both, 44, 3));
 
             JyDoc back = new JyDoc(both);
-            Assert.Equal(Flatten(doc.MakeGatherTable()), Flatten(back.MakeGatherTable()));
-            Assert.Equal(Flatten(doc.MakeUnloadTable()), Flatten(back.MakeUnloadTable()));
+            Assert.Equal(Tables.Flatten(doc.MakeGatherTable()), Tables.Flatten(back.MakeGatherTable()));
+            Assert.Equal(Tables.Flatten(doc.MakeUnloadTable()), Tables.Flatten(back.MakeUnloadTable()));
         }
 
         [Fact]
@@ -325,25 +325,6 @@ namespace BelreRo.Tests
             Assert.Equal(5, method.solve(23.5), 6);
             Assert.Equal(0, method.solve(1), 6);
             Assert.Equal(-4, method.solve(1, -3), 6);
-        }
-
-        private static object[] Round(object[] row)
-        {
-            for (int i = 0; i < row.Length; i++)
-            {
-                if (row[i] is float) row[i] = (float)Math.Round((float)row[i], 4);
-            }
-            return row;
-        }
-
-        internal static string Flatten(DataTable t)
-        {
-            StringBuilder sb = new StringBuilder();
-            foreach (DataRow r in t.Rows)
-            {
-                sb.AppendLine(string.Join("|", Round(r.ItemArray)));
-            }
-            return sb.ToString();
         }
     }
 }

@@ -11,12 +11,12 @@ namespace BelreRo.Tests
         public void JycRoundTripKeepsEachReadingAtItsMinute()
         {
             JyDoc doc = new JyDoc(Tables.JyTest());
-            string load = JobTests.Flatten(doc.MakeLoadTable());
+            string load = Tables.Flatten(doc.MakeLoadTable());
             Assert.Contains("5|0.2|2.2|4.2|6.2|17.2", load);
 
             JyDoc back = new JyDoc(doc.MakeJycFile("proj", "P1"));
 
-            Assert.Equal(load, JobTests.Flatten(back.MakeLoadTable()));
+            Assert.Equal(load, Tables.Flatten(back.MakeLoadTable()));
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.IO;
+using System.Text;
 
 namespace BelreRo.Tests
 {
@@ -18,6 +19,31 @@ namespace BelreRo.Tests
             {
                 return img.Size;
             }
+        }
+
+        /// <summary>
+        /// Floats rounded to 4 places, so that values read back compare equal.
+        /// </summary>
+        public static object[] Round(object[] row)
+        {
+            for (int i = 0; i < row.Length; i++)
+            {
+                if (row[i] is float) row[i] = (float)Math.Round((float)row[i], 4);
+            }
+            return row;
+        }
+
+        /// <summary>
+        /// A table's rows, one line each, cells joined by "|".
+        /// </summary>
+        public static string Flatten(DataTable t)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (DataRow r in t.Rows)
+            {
+                sb.AppendLine(string.Join("|", Round(r.ItemArray)));
+            }
+            return sb.ToString();
         }
 
         #region DcDoc
