@@ -5,8 +5,10 @@ namespace BelreRo
     using System.Drawing;
     using System.Drawing.Drawing2D;
     using System.Drawing.Imaging;
+    using System.Globalization;
     using System.IO;
     using System.Text;
+    using System.Web;
 
     /// <summary>
     /// 低应变检测文档类
@@ -279,13 +281,12 @@ namespace BelreRo
 
             this.InitData();
 
-            // A DataSet with four or more tables passes the check above but loads nothing, and
-            // Channel stays null.
+            // A DataSet with four or more tables loads its first three.
             if (ds.Tables.Count == 2)
             {
                 this.CreateDcDoc(ds.Tables[0], ds.Tables[1]);
             }
-            else if (ds.Tables.Count == 3)
+            else
             {
                 this.CreateDcDoc(ds.Tables[0], ds.Tables[1], ds.Tables[2]);
             }
@@ -347,8 +348,9 @@ namespace BelreRo
         /// <returns>返回DcDoc的JSON格式字符串</returns>
         public string ToJson()
         {
-            // The JSON is built by hand. String fields are inserted without escaping, so a quote
-            // or backslash in any of them produces invalid JSON.
+            // The JSON is built by hand. String fields are escaped as JavaScript strings, and numbers
+            // and times are written in the invariant culture.
+            CultureInfo inv = CultureInfo.InvariantCulture;
             StringBuilder str = new StringBuilder(1024 * 8);
 
             str.Append("[");
@@ -357,31 +359,31 @@ namespace BelreRo
                 str.Append(i == 0 ? "{" : ",{");
                 // The output is an array with one object per channel. The record-level fields are
                 // repeated in every element.
-                str.AppendFormat("\"BasicInfoId\":{0},\"Id\":{1},\"MachineId\":\"{2}\",\"SerialNo\":\"{3}\",\"PileNo\":\"{4}\",\"PileDiameter\":\"{5}\",",
-                    this.BasicInfoId, this.Channel[i].Id, this.MachineId, this.SerialNo, this.PileNo, this.PileDiameter);
-                str.AppendFormat("\"GpsIsValid\":{0},\"GpsLongitude\":{1:F6},\"GpsLatitude\":{2:F6},\"ConcreteStrength\":\"{3}\",\"ShangGangZheng\":\"{4}\",",
-                    this.GpsIsValid.ToString().ToLower(), this.GpsLongitude, this.GpsLatitude, this.ConcreteStrength, this.ShangGangZheng);
-                str.AppendFormat("\"PileLength\":{0:F2},\"PileVelocity\":{1:F0},\"SampleInterval\":{2:F1},\"SampleLength\":{3},",
+                str.AppendFormat(inv, "\"BasicInfoId\":{0},\"Id\":{1},\"MachineId\":\"{2}\",\"SerialNo\":\"{3}\",\"PileNo\":\"{4}\",\"PileDiameter\":\"{5}\",",
+                    this.BasicInfoId, this.Channel[i].Id, HttpUtility.JavaScriptStringEncode(this.MachineId), HttpUtility.JavaScriptStringEncode(this.SerialNo),
+                    HttpUtility.JavaScriptStringEncode(this.PileNo), HttpUtility.JavaScriptStringEncode(this.PileDiameter));
+                str.AppendFormat(inv, "\"GpsIsValid\":{0},\"GpsLongitude\":{1:F6},\"GpsLatitude\":{2:F6},\"ConcreteStrength\":\"{3}\",\"ShangGangZheng\":\"{4}\",",
+                    this.GpsIsValid.ToString().ToLower(), this.GpsLongitude, this.GpsLatitude,
+                    HttpUtility.JavaScriptStringEncode(this.ConcreteStrength), HttpUtility.JavaScriptStringEncode(this.ShangGangZheng));
+                str.AppendFormat(inv, "\"PileLength\":{0:F2},\"PileVelocity\":{1:F0},\"SampleInterval\":{2:F1},\"SampleLength\":{3},",
                     this.PileLength, this.PileVelocity, this.Channel[i].SampleInterval, this.Channel[i].SampleLength);
-                str.AppendFormat("\"SampleTime\":\"{0}\",", this.Channel[i].SampleTime.ToString("yyyy-MM-dd HH:mm:ss"));
+                str.AppendFormat("\"SampleTime\":\"{0}\",", this.Channel[i].SampleTime.ToString("yyyy-MM-dd HH:mm:ss", inv));
                 // FilterFrequency and SensorSensitive are written as strings, and as empty strings
                 // when they are not positive. This covers the -1 used for null.
-                str.AppendFormat("\"SignalType\":{0},\"SampleGain\":{1},\"FilterFrequency\":\"{2}\",\"SensorSensitive\":\"{3}\",",
+                str.AppendFormat(inv, "\"SignalType\":{0},\"SampleGain\":{1},\"FilterFrequency\":\"{2}\",\"SensorSensitive\":\"{3}\",",
                     this.Channel[i].SignalType, this.Channel[i].SampleGain,
-                    this.Channel[i].FilterFrequency > 0 ? this.Channel[i].FilterFrequency.ToString() : "",
-                    this.Channel[i].SensorSensitive > 0 ? this.Channel[i].SensorSensitive.ToString("F3") : "");
-                str.AppendFormat("\"CreateTime\":\"{0}\",\"CreaterName\":\"{1}\",", this.CreateTime.ToString("yyyy-MM-dd HH:mm:ss"), this.CreaterName);
-                // These numbers use the current culture's default formatting, so a comma decimal
-                // separator would break the JSON. The explicit F formats share the same dependence
-                // on culture.
-                str.AppendFormat("\"HammerWeight\":{0},\"SectionArea\":{1},\"Density\":{2},\"IsHighStrainTest\":{3},",
+                    this.Channel[i].FilterFrequency > 0 ? this.Channel[i].FilterFrequency.ToString(inv) : "",
+                    this.Channel[i].SensorSensitive > 0 ? this.Channel[i].SensorSensitive.ToString("F3", inv) : "");
+                str.AppendFormat("\"CreateTime\":\"{0}\",\"CreaterName\":\"{1}\",", this.CreateTime.ToString("yyyy-MM-dd HH:mm:ss", inv), HttpUtility.JavaScriptStringEncode(this.CreaterName));
+                // These numbers use the default formatting of the invariant culture.
+                str.AppendFormat(inv, "\"HammerWeight\":{0},\"SectionArea\":{1},\"Density\":{2},\"IsHighStrainTest\":{3},",
                     this.HammerWeight, this.SectionArea, this.Density, this.IsHighStrainTest.ToString().ToLower());
 
                 // The high-strain parameters appear only for high-strain records, so their keys
                 // may be missing.
                 if (this.IsHighStrainTest)
                 {//高应变测试
-                    str.AppendFormat("\"LengthUnderSensor\":{0:F2},\"HammerDropHeight\":{1:F2},\"BottomArea\":{2:F3},\"SectionCircum\":{3:F2},\"Jc\":{4:F3},\"DepthIn\":{5:F2},\"Vs\":{6:F0},",
+                    str.AppendFormat(inv, "\"LengthUnderSensor\":{0:F2},\"HammerDropHeight\":{1:F2},\"BottomArea\":{2:F3},\"SectionCircum\":{3:F2},\"Jc\":{4:F3},\"DepthIn\":{5:F2},\"Vs\":{6:F0},",
                         this.LengthUnderSensor, this.HammerDropHeight, this.BottomArea, this.SectionCircum, this.Jc, this.DepthIn, this.Vs);
                 }
 
@@ -394,7 +396,7 @@ namespace BelreRo
                     }
 
                     // Data values are rounded to whole numbers.
-                    str.Append(this.Channel[i].Data[j].ToString("F0"));
+                    str.Append(this.Channel[i].Data[j].ToString("F0", inv));
                 }
 
                 str.Append("]}");
@@ -412,7 +414,7 @@ namespace BelreRo
         {
             // The file layout is a 720-byte header, then one block of 64 * 33 = 2112 bytes per
             // channel. Each block has a 64-byte channel header followed by up to 1024 samples of 2
-            // bytes each. A channel longer than 1024 samples overruns its block.
+            // bytes each. A channel longer than 1024 samples is cut to its first 1024.
             byte[] m_pbyTmp = new byte[720 + 64 * 33 * this.Channel.Length];
             byte[] m_pbyStr = new byte[0];
 
@@ -467,13 +469,12 @@ namespace BelreRo
 
             string[] temp1;
             int int_temp1, int_temp2;
-            // The diameter text is split on Φ and ×. A leading Φ makes the first element empty, so
-            // a value like "Φ600" leaves int_temp1 as 0 and int_temp2 as 600. "Φ390×75" parses
-            // only 390 from the second element, because the third element is not read.
-            temp1 = this.PileDiameter.Split(new char[] { 'Φ', '×' });
+            // The diameter text is split on Φ and ×, and a leading Φ leaves no empty element, so
+            // "Φ600" gives 600 alone and "Φ390×75" gives 390 and 75.
+            temp1 = this.PileDiameter.Split(new char[] { 'Φ', '×' }, StringSplitOptions.RemoveEmptyEntries);
             int_temp1 = 0;
             int_temp2 = 0;
-            Int32.TryParse(temp1[0], out int_temp1);
+            Int32.TryParse(temp1.Length > 0 ? temp1[0] : "", out int_temp1);
             if (temp1.Length >= 2)
             {
                 Int32.TryParse(temp1[1], out int_temp2);
@@ -544,8 +545,9 @@ namespace BelreRo
                 int j1 = 720 + 64 * 33 * i1;
                 Array.Copy(BitConverter.GetBytes(this.Channel[i1].SensorSensitive), 0, m_pbyTmp, j1, 4);
                 Array.Copy(BitConverter.GetBytes(this.Channel[i1].SampleInterval), 0, m_pbyTmp, j1 + 4, 4);
-                m_pbyTmp[j1 + 8] = (byte)(this.Channel[i1].SampleLength & 0xFF);
-                m_pbyTmp[j1 + 9] = (byte)(this.Channel[i1].SampleLength >> 8);
+                int sampleCount = Math.Min((int)this.Channel[i1].SampleLength, 1024);
+                m_pbyTmp[j1 + 8] = (byte)(sampleCount & 0xFF);
+                m_pbyTmp[j1 + 9] = (byte)(sampleCount >> 8);
                 // The gain is written as a float, although it is stored as a short.
                 Array.Copy(BitConverter.GetBytes((float)this.Channel[i1].SampleGain), 0, m_pbyTmp, j1 + 10, 4);
                 // Offsets 17, 23, 25 and the other gaps in the channel header stay zero.
@@ -563,8 +565,9 @@ namespace BelreRo
                 m_pbyTmp[j1 + 30] = (byte)(this.Channel[i1].SampleTime.Minute & 0xFF);
                 m_pbyTmp[j1 + 32] = (byte)(this.Channel[i1].SampleTime.Second & 0xFF);
                 j1 += 64;
-                foreach (short sc in this.Channel[i1].SourceData)
+                for (int k = 0; k < sampleCount; k++)
                 {
+                    short sc = this.Channel[i1].SourceData[k];
                     m_pbyTmp[j1] = (byte)(sc & 0xFF);
                     j1++;
                     m_pbyTmp[j1] = (byte)(sc >> 8);
@@ -630,6 +633,8 @@ namespace BelreRo
                     // The logo's top is fixed at y = 48 whatever the image height.
                     PointF point = new PointF(bitmap.Width - 80, 48.0f);
                     g.DrawImage(img, point);
+                    img.Dispose();
+                    tp.Dispose();
 
                     // The GIF is encoded before the Graphics is disposed. Drawing is done by this
                     // point.
@@ -715,6 +720,7 @@ namespace BelreRo
             /*高应变的相关属性 end*/
 
             int resultChannelId = this.ChannelId;
+            this.ChannelId = 0;
             this.Channel = new ChannelData[channelData.Rows.Count];
             for (int i = 0; i < this.Channel.Length; i++)
             {
@@ -728,7 +734,8 @@ namespace BelreRo
                 // ChannelId arrives as a database channel Id from the result row and is replaced
                 // here by the array index of the matching channel, which Curve.SelectChannel later
                 // uses as an index. Each Id is compared with the Id the result row gave, so a
-                // later channel whose Id equals the index found does not take its place.
+                // later channel whose Id equals the index found does not take its place. With no
+                // matching channel the first one is drawn.
                 if (resultChannelId == this.Channel[i].Id)
                 {
                     this.ChannelId = i;
@@ -953,9 +960,8 @@ namespace BelreRo
                 }
                 
                 // Data, which is exported to JSON, is built from raw counts without unit
-                // conversion. ResultVelData, which is drawn on the curve, is built only for low
-                // strain and goes through GetPhyData first. For high strain ResultVelData stays
-                // null.
+                // conversion. ResultVelData, which is drawn on the curve, goes through GetPhyData
+                // first for low strain. For high strain the curve draws Data.
                 if (isHighStrainTest)
                 {/* 高应变 */
                     if (this.SignalType == 0)
@@ -969,6 +975,7 @@ namespace BelreRo
                         // 13 only, so at least 14 samples are needed.
                         this.Data = this.RemoveDC(this.SourceData, 4, 10);
                     }
+                    this.ResultVelData = this.Data;
                 }
                 else
                 {/*低应变*/
@@ -1945,8 +1952,7 @@ namespace BelreRo
                     else if (i == 3) temp1 = String.Format("波速:" + this.m_Doc.PileVelocity.ToString());
                     else if (i == 4)
                     {
-                        // Any grade outside 1 to 4, including the default 0, keeps the previous
-                        // text, so the velocity string is drawn a second time.
+                        // Any grade outside 1 to 4, including the default 0, shows no class.
                         switch (this.m_Doc.PileGrade)
                         {
                             case 1:
@@ -1960,6 +1966,9 @@ namespace BelreRo
                                 break;
                             case 4:
                                 temp1 = "类别:Ⅳ类";
+                                break;
+                            default:
+                                temp1 = "类别:";
                                 break;
                         }
                     }
@@ -2169,8 +2178,7 @@ namespace BelreRo
 
                 short idMaxAbsVelflag = 0;
                 short idMaxAbsVel = 0;
-                // ResultVelData exists only for low-strain records. For high strain it is null and
-                // this throws.
+                // For high-strain records ResultVelData is the channel's Data.
                 float maxAbsVelData = Math.Abs(this.m_Doc.Channel[this.m_SelectChannel].ResultVelData[0]);
                 this.m_fYMax = maxAbsVelData;
                 idMaxAbsVelflag = 1;

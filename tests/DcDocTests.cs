@@ -55,11 +55,13 @@ namespace BelreRo.Tests
             Assert.Contains("\"IsHighStrainTest\":true,\"LengthUnderSensor\":1.50,\"HammerDropHeight\":1.50,", high.ToJson());
             Assert.Equal(0, low.MakeSssFile()[16]);
             Assert.Equal(2, high.MakeSssFile()[16]);
+            Assert.Equal("GIF8", System.Text.Encoding.ASCII.GetString(high.MakeCurveImage(), 0, 4));
         }
 
         [Theory]
         [InlineData("Φ600", 0, 600, 0)]
         [InlineData("390×75", 1, 390, 75)]
+        [InlineData("Φ390×75", 1, 390, 75)]
         public void SssDiameterIsOneNumberOrTwoWithTheirFlag(string diameter, byte flag, int first, int second)
         {
             byte[] sss = new DcDoc(Tables.DcBasic(diameter: diameter), Tables.DcChannels(0, 1)).MakeSssFile();
@@ -67,6 +69,19 @@ namespace BelreRo.Tests
             Assert.Equal(flag, sss[166]);
             Assert.Equal(first, BitConverter.ToInt32(sss, 168));
             Assert.Equal(second, BitConverter.ToInt32(sss, 172));
+        }
+
+        [Fact]
+        public void SssChannelKeepsItsFirst1024Samples()
+        {
+            DataTable channels = Tables.DcChannels(0, 1, 2);
+            channels.Rows[0]["ChannelData"] = new byte[3000];
+
+            byte[] sss = new DcDoc(Tables.DcBasic(), channels).MakeSssFile();
+
+            Assert.Equal(720 + 2112 * 2, sss.Length);
+            Assert.Equal(1024, BitConverter.ToInt16(sss, 720 + 8));
+            Assert.Equal(200, BitConverter.ToInt16(sss, 720 + 2112 + 8));
         }
 
         [Fact]

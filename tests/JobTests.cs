@@ -33,6 +33,9 @@ namespace BelreRo.Tests
             Assert.Equal(json, new DcDoc(three).ToJson());
             Assert.Equal(json, new DcDoc(Tables.DcBasic(), Tables.DcChannels(1, 3, 4)).ToJson());
             Assert.Equal(json, new DcDoc(Tables.DcBasic(), Tables.DcChannels(1, 3, 4), Tables.DcResult(4)).ToJson());
+            DataTable quoted = Tables.DcBasic();
+            quoted.Rows[0]["PileNo"] = "P\"12\\";
+            Assert.Contains(",\"PileNo\":\"P\\\"12\\\\\",", new DcDoc(quoted, Tables.DcChannels(1, 3)).ToJson());
         }
 
         [Fact]
