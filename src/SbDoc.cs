@@ -3,9 +3,11 @@ using System.Data;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.Text;
 using System.IO;
 using System.Collections.Generic;
+using System.Web;
 using System.Windows.Forms;
 
 namespace BelreRo
@@ -266,26 +268,27 @@ namespace BelreRo
         /// <returns></returns>
         public string ToJson()
         {
+            CultureInfo inv = CultureInfo.InvariantCulture;
             StringBuilder sb = new StringBuilder(8192);
             sb.Append("{");
-            // This builds JSON text by hand. Dates use a fixed pattern, and floats use fixed
-            // decimals in the current culture format.
-            sb.AppendFormat("\"BasicInfoId\":{0},\"MachineId\":\"{1}\",\"SerialNo\":\"{2}\",\"PileNo\":\"{3}\",\"TestTime\":\"{4}\",\"PileLength\":{5:F2},\"PileDiameter\":\"{6}\",\"ConcreteStrength\":\"{7}\",",
-                BasicInfoId, MachineId, SerialNo, PileNo, TestTime.ToString("yyyy-MM-dd HH:mm:ss"),
-                PileLength, PileDiameter, ConcreteStrength);
-            sb.AppendFormat("\"TubeCount\":{0},\"SectionCount\":{1},\"Step\":{2},\"Angle\":{3},\"GpsIsValid\":{4},\"GpsLongitude\":{5:F6},\"GpsLatitude\":{6:F6},\"ShangGangZheng\":\"{7}\",",
+            // This builds JSON text by hand. Strings are escaped as JavaScript strings, dates use a
+            // fixed pattern, and floats use fixed decimals in the invariant culture.
+            sb.AppendFormat(inv, "\"BasicInfoId\":{0},\"MachineId\":\"{1}\",\"SerialNo\":\"{2}\",\"PileNo\":\"{3}\",\"TestTime\":\"{4}\",\"PileLength\":{5:F2},\"PileDiameter\":\"{6}\",\"ConcreteStrength\":\"{7}\",",
+                BasicInfoId, HttpUtility.JavaScriptStringEncode(MachineId), HttpUtility.JavaScriptStringEncode(SerialNo), HttpUtility.JavaScriptStringEncode(PileNo),
+                TestTime.ToString("yyyy-MM-dd HH:mm:ss", inv), PileLength, HttpUtility.JavaScriptStringEncode(PileDiameter), HttpUtility.JavaScriptStringEncode(ConcreteStrength));
+            sb.AppendFormat(inv, "\"TubeCount\":{0},\"SectionCount\":{1},\"Step\":{2},\"Angle\":{3},\"GpsIsValid\":{4},\"GpsLongitude\":{5:F6},\"GpsLatitude\":{6:F6},\"ShangGangZheng\":\"{7}\",",
                 TubeCount, SectionCount, Step, Angle,
-                GpsIsValid.ToString().ToLower(), GpsLongitude, GpsLatitude, ShangGangZheng);
+                GpsIsValid.ToString().ToLower(), GpsLongitude, GpsLatitude, HttpUtility.JavaScriptStringEncode(ShangGangZheng));
             sb.AppendFormat("\"CreateTime\":\"{0}\",\"CreaterName\":\"{1}\",",
-                CreateTime.ToString("yyyy-MM-dd HH:mm:ss"), CreaterName);
+                CreateTime.ToString("yyyy-MM-dd HH:mm:ss", inv), HttpUtility.JavaScriptStringEncode(CreaterName));
             sb.Append("\"Section\":[");
             for (int i = 0; i < Section.Length; i++)
             {
                 sb.Append(i == 0 ? "{" : ",{");
-                sb.AppendFormat("\"Id\":{0},\"SectionName\":\"{1}\",\"TestMode\":\"{2}\",\"TubeDistance\":{3},\"Step\":{4},\"ZeroTime\":{5:F2},\"SampleInterval\":{6:F2},\"SampleLength\":{7},",
-                    Section[i].Id, Section[i].SectionName, Section[i].TestMode, Section[i].TubeDistance,
+                sb.AppendFormat(inv, "\"Id\":{0},\"SectionName\":\"{1}\",\"TestMode\":\"{2}\",\"TubeDistance\":{3},\"Step\":{4},\"ZeroTime\":{5:F2},\"SampleInterval\":{6:F2},\"SampleLength\":{7},",
+                    Section[i].Id, HttpUtility.JavaScriptStringEncode(Section[i].SectionName), Section[i].TestMode, Section[i].TubeDistance,
                     Section[i].Step, Section[i].ZeroTime, Section[i].SampleInterval, Section[i].SampleLength);
-                sb.AppendFormat("\"XcHeight\":{0},", Section[i].XcHeight);
+                sb.AppendFormat(inv, "\"XcHeight\":{0},", Section[i].XcHeight);
                 // Nodes are keyed by depth, so the arrays come out in ascending depth order. A
                 // repeated depth keeps only the last node with that depth.
                 SortedList<int, NodeData> sl = new SortedList<int, NodeData>(Section[i].Nodes.Length);
@@ -299,7 +302,7 @@ namespace BelreRo
                 {
                     if (!b) sb.Append(",");
                     else b = false;
-                    sb.Append(pair.Value.Depth.ToString());
+                    sb.Append(pair.Value.Depth.ToString(inv));
                 }
                 sb.Append("],");
                 sb.Append("\"PeakValue\":[");
@@ -310,7 +313,7 @@ namespace BelreRo
                     else b = false;
                     // The three arrays are built from the same sorted list, so entry k in each
                     // refers to the same node.
-                    sb.Append(pair.Value.FirstPeakValue.ToString("F1"));
+                    sb.Append(pair.Value.FirstPeakValue.ToString("F1", inv));
                 }
                 sb.Append("],");
                 sb.Append("\"PeakTime\":[");
@@ -319,7 +322,7 @@ namespace BelreRo
                 {
                     if (!b) sb.Append(",");
                     else b = false;
-                    sb.Append(pair.Value.FirstPeakTime.ToString("F1"));
+                    sb.Append(pair.Value.FirstPeakTime.ToString("F1", inv));
                 }
                 sb.Append("]}");
             }
@@ -634,6 +637,7 @@ namespace BelreRo
             penBlack.Dispose();
             font.Dispose();
             brush.Dispose();
+            stringFormat.Dispose();
         }
         /// <summary>
         /// 绘制成扁平图
@@ -717,6 +721,7 @@ namespace BelreRo
             penBlack.Dispose();
             font.Dispose();
             brush.Dispose();
+            stringFormat.Dispose();
         }
 
         /// <summary>
@@ -736,6 +741,7 @@ namespace BelreRo
             g.DrawString(s, font, brush, _leftGap, _topGap / 2f + 1, stringFormat);
             font.Dispose();
             brush.Dispose();
+            stringFormat.Dispose();
         }
 
         /// <summary>

@@ -261,6 +261,9 @@ namespace BelreRo.Tests
             Assert.Contains("\"Section\":[{\"Id\":1,\"SectionName\":\"AB\",\"TestMode\":\"水平同步\",\"TubeDistance\":600,\"Step\":250,", json);
             Assert.Contains("\"Depth\":[0,250,500],\"PeakValue\":[60.0,60.0,60.0],\"PeakTime\":[121.0,122.0,120.0]}]}", json);
             Assert.Equal(json, new SbDoc(Tables.SbBasic(), sections).ToJson());
+            DataTable quoted = Tables.SbBasic();
+            quoted.Rows[0]["PileNo"] = "P\"9\\";
+            Assert.Contains(",\"PileNo\":\"P\\\"9\\\\\",", new SbDoc(quoted, sections).ToJson());
         }
 
         [Fact]
