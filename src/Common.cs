@@ -31,9 +31,9 @@ namespace BelreRo
                 {
                     Graphics graphics = Graphics.FromImage(bmp);
                     float x = 2, y = 1;
-                    // This is integer division before widening to float. For example, 300x200
-                    // gives scale 20 and 150x100 gives 10, so any remainder is dropped.
-                    float scale = width > height ? width / 15 : height / 13;
+                    // The scale fits the 15 by 13 grid into both sides. For example, 300x200 gives
+                    // scale 15.38 and 150x100 gives 7.69.
+                    float scale = Math.Min(width / 15f, height / 13f);
                     // The image is cleared to transparent so the area outside the shapes keeps
                     // alpha 0 in the PNG.
                     graphics.Clear(Color.Transparent);
@@ -81,6 +81,7 @@ namespace BelreRo
             path.AddBezier(pts[4],
                 new PointF(4.9F, 7.4F), new PointF(5.9F, 6.3F), pts[0]);
             Graphics.FillPath(brush, path);
+            path.Dispose();
             pts = new PointF[] { new PointF(11.7F, 4.8F), 
                             new PointF(14.5F, 4.8F), 
                             new PointF(10.3F, 12.1F), 
@@ -101,6 +102,11 @@ namespace BelreRo
             pgb.CenterColor = Color.FromArgb(255, 204, 85);
             pgb.SurroundColors = new Color[] { Color.FromArgb(255, 0, 0) };
             Graphics.FillEllipse(pgb, rect);
+            brush.Dispose();
+            path.Dispose();
+            pen.Dispose();
+            circlePath.Dispose();
+            pgb.Dispose();
             // Only the scale is undone, by its reciprocal. The translation to (x,y) stays on the
             // returned Graphics.
             scale = 1.0f / scale;

@@ -193,14 +193,14 @@ namespace BelreRo
                 // Every fifth tick is long (bk) and the others short (sk). Negative y draws the
                 // ticks outside, above the frame.
                 y0 = (i % 5 == 0) ? -bk : -sk;
-                Graphics.DrawLine(new Pen(Color.Black, 1), new PointF(x0, y0), new PointF(x0, 0));//上刻度线
+                Graphics.DrawLine(Pens.Black, new PointF(x0, y0), new PointF(x0, 0));//上刻度线
             }
 
             for (int i = 0; i <= yCount; i++)
             {
                 x0 = (i % 5 == 0) ? -bk : -sk;
                 y0 = (float)Math.Round(i * yStep * ratioY);
-                Graphics.DrawLine(new Pen(Color.Black, 1), new PointF(x0, y0), new PointF(0.5F, y0));//左刻度线
+                Graphics.DrawLine(Pens.Black, new PointF(x0, y0), new PointF(0.5F, y0));//左刻度线
             }
         }
 
@@ -243,6 +243,9 @@ namespace BelreRo
             format.Alignment = StringAlignment.Near;
             format.LineAlignment = StringAlignment.Far;
             Graphics.DrawString("S(mm)", font, brush, new PointF(4, h - 2), format);
+            font.Dispose();
+            brush.Dispose();
+            format.Dispose();
         }
 
         private void DrawCurve(ref Graphics Graphics)
@@ -266,7 +269,7 @@ namespace BelreRo
                 ellipseRect.Width = 8;
                 ellipseRect.Height = 8;
 
-                Graphics.FillEllipse(new SolidBrush(Color.Green), ellipseRect);
+                Graphics.FillEllipse(Brushes.Green, ellipseRect);
             }
             //画曲线
             int i2 = xCount * 100;
@@ -297,6 +300,7 @@ namespace BelreRo
                 pt[i] = new PointF(x0, y0);
             }
             Graphics.DrawLines(MypenA, pt);
+            MypenA.Dispose();
 
             //画识别线
 
@@ -316,6 +320,7 @@ namespace BelreRo
                 }
             }
             Graphics.DrawLine(MypenA, new PointF(1, y0), new PointF(w, y0));
+            MypenA.Dispose();
         }
 
         private void InitData(DataTable dbfData, byte dtType)
@@ -448,8 +453,8 @@ namespace BelreRo
 
             yStep = maxSensor / yCount;
 
-            //曲度
-            n = (maxSensor <= 1.25) ? 2 : 3;
+            //曲度：以实测最大沉降判断
+            n = (Common.GetMaxValue(sensor) <= 1.25) ? 2 : 3;
 
             LeastSquareMethod method = new LeastSquareMethod(realPress, sensor, n, true);
 
@@ -540,6 +545,8 @@ namespace BelreRo
                     graphics.FillRectangle(Brushes.White, new RectangleF(0, 0, nImageWidth, nImageHeight));
                     graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
                     graphics.DrawImage(imageLogo, ptImageLogo);
+                    imageLogo.Dispose();
+                    streamLogo.Dispose();
 
                     rtBitmap.SetResolution(dpi, dpi);
 
@@ -550,6 +557,9 @@ namespace BelreRo
                     format.LineAlignment = StringAlignment.Near;
 
                     graphics.DrawString("σ-S 关系曲线", f, brush, new PointF(nImageWidth / 2, top / 4), format);
+                    f.Dispose();
+                    brush.Dispose();
+                    format.Dispose();
 
                     w = nImageWidth - left - 20;
                     h = nImageHeight - top - 20;
@@ -580,7 +590,7 @@ namespace BelreRo
                     //为防止轴上的标识丢失
                     graphics.TranslateTransform(left, top);
                     //画矩形框
-                    graphics.DrawRectangle(new Pen(Color.Black), 0, 0, w, h);
+                    graphics.DrawRectangle(Pens.Black, 0, 0, w, h);
 
                     //画XY轴
                     DrawXYCoordinate(ref graphics);

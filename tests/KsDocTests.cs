@@ -18,6 +18,20 @@ namespace BelreRo.Tests
             Assert.Throws<ArgumentNullException>(() => new KsDoc(Tables.KsRecords(), (DataRow)null));
         }
 
+        [Fact]
+        public void SettlementUpTo1_25FitsALine()
+        {
+            DataTable table = Tables.KsGrades();
+            foreach (DataRow r in table.Rows) r["SAverage"] = 0.25f * (float)r["RealPress"];
+
+            KsDoc doc = new KsDoc(table, 2);
+
+            Assert.Equal(2, doc.N);
+            Assert.Equal(0.25, doc.A, 4);
+            // 0.25 s = 1.25 at s = 5.
+            Assert.Equal(4000, doc.RealKdj, 0);
+        }
+
         [Theory]
         [InlineData(400000, 400f, 0.5)]
         [InlineData(500, 0.5f, 2.6742)]
