@@ -458,7 +458,8 @@ namespace BelreRo
 
             LeastSquareMethod method = new LeastSquareMethod(realPress, sensor, n, true);
 
-            double[] coes = method.getCoefficient();
+            // Without a fit (too few grades or one realpress) a and b stay 0 and no root is found.
+            double[] coes = method.getCoefficient() ?? new double[n];
             // The coefficients are ordered c0..c(n-1). When n is 3, a = c2 and b = c1; when n is
             // 2, a = c1 and b = c0.
             a = coes[n - 1];//3阶：a=n-1=2,b=n-2=1 2阶：a=1，b=0

@@ -240,7 +240,7 @@ namespace BelreRo
 
         /// <summary>
         /// Solves a*r = b by eliminating one unknown per recursion level. It returns null on
-        /// malformed input or an all-zero matrix.
+        /// malformed input or an all-zero matrix, at any level.
         /// </summary>
         private double[] calcLinearEquation(double[][] a, double[] b)
         {
@@ -315,6 +315,10 @@ namespace BelreRo
             }
 
             double[] s = calcLinearEquation(alpha, beta);
+            if (s == null)
+            {
+                return null;
+            }
 
             // Back-substitution: with every other unknown known, row k gives r[h] = (b[k] - Σ
             // a[k][i]*r[i]) / a[k][h].

@@ -32,6 +32,16 @@ namespace BelreRo.Tests
             Assert.Equal(4000, doc.RealKdj, 0);
         }
 
+        [Fact]
+        public void TwoGradesOfACurveGiveNoKdj()
+        {
+            DataTable two = Tables.KsGrades();
+            // Grades 0 and 4: settlement 2.4 asks for a curve, and two points can't fix one.
+            while (two.Rows.Count > 2) two.Rows.RemoveAt(1);
+
+            Assert.Equal(0f, new KsDoc(two, 2).RealKdj);
+        }
+
         [Theory]
         [InlineData(400000, 400f, 0.5)]
         [InlineData(500, 0.5f, 2.6742)]

@@ -18,13 +18,14 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void FewerPointsThanCoefficientsGiveNoFit()
+        public void FewerPointsThanCoefficientsOrOneXGiveNoFit()
         {
             LeastSquareMethod method = new LeastSquareMethod(new double[] { 0, 1 }, new double[] { 1, 2 }, 3);
 
             Assert.Null(method.getCoefficient());
             Assert.Equal(0, method.fit(1));
             Assert.Equal(-1, method.solve(1));
+            Assert.Null(new LeastSquareMethod(new double[] { 1, 1, 1 }, new double[] { 1, 2, 3 }, 3).getCoefficient());
         }
 
         [Fact]
