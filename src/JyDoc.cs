@@ -782,8 +782,9 @@ namespace BelreRo
 			m_JyFileStatus.MaxS = m_JyDataInfo.fSMax;
 			m_JyFileStatus.RealMaxLoad = m_JyDataInfo.fQMax;
 			m_JyFileStatus.IsNegativeS = (m_JyDataInfo.fSMin >= 0) ? (short)0 : (short)1;
-			// Requires at least one load grade. With nLoadGradeCount of 0 the index is -1.
-			m_JyFileStatus.LastLoadTime = m_JyData[m_JyDataInfo.nLoadGradeCount - 1].RecordList[m_JyData[m_JyDataInfo.nLoadGradeCount - 1].RecordList.Count - 1].CreateTime;
+			// Without a load grade, or any grade, the last times keep their defaults.
+			if (m_JyDataInfo.nLoadGradeCount > 0)
+				m_JyFileStatus.LastLoadTime = m_JyData[m_JyDataInfo.nLoadGradeCount - 1].RecordList[m_JyData[m_JyDataInfo.nLoadGradeCount - 1].RecordList.Count - 1].CreateTime;
 			if (m_JyDataInfo.nUnloadGradeCount > 0)
 			{
 				m_JyFileStatus.UnLoadTime = m_JyData[m_JyDataInfo.nLoadGradeCount].RecordList[0].CreateTime;
@@ -795,7 +796,8 @@ namespace BelreRo
 			}
 			m_JyFileStatus.IsUnLoad = (m_JyDataInfo.nUnloadGradeCount > 0) ? ((short)1) : ((short)0);
 			m_JyFileStatus.IsUnLoadZero = ((m_JyDataInfo.nUnloadGradeCount > 0 && m_JyData[m_JyDataInfo.nGradeCount - 1].fQGrade == 0) ? ((short)1) : ((short)0));
-			m_JyFileStatus.LastTime = m_JyData[m_JyDataInfo.nGradeCount - 1].RecordList[m_JyData[m_JyDataInfo.nGradeCount - 1].RecordList.Count - 1].CreateTime;
+			if (m_JyDataInfo.nGradeCount > 0)
+				m_JyFileStatus.LastTime = m_JyData[m_JyDataInfo.nGradeCount - 1].RecordList[m_JyData[m_JyDataInfo.nGradeCount - 1].RecordList.Count - 1].CreateTime;
 			short flag = 0;
 			// The five-times check only runs when the maximum settlement exceeds 40 mm.
 			if (m_JyDataInfo.fSMax > 40.0f && m_JyDataInfo.nLoadGradeCount >= 3)
@@ -941,8 +943,10 @@ namespace BelreRo
 			}
 			if (m_bIsDrawUpChannel && m_bIncludeUpChannel)
 			{
-				dt.Columns.Add("本级上拔", typeof(float));
-				dt.Columns.Add("累计上拔", typeof(float));
+				// An uplift curve already names its own pair 上拔, so the up channels take ↑.
+				string upMark = m_bIsUp ? "↑" : "";
+				dt.Columns.Add("本级上拔" + upMark, typeof(float));
+				dt.Columns.Add("累计上拔" + upMark, typeof(float));
 			}
 			for (int i = 0; i < m_JyData.Count; i++)
 			{
@@ -1351,11 +1355,12 @@ namespace BelreRo
 			if (string.IsNullOrEmpty(strParam)) strParam = GetParamFromXML("允许沉降量");
 			if (string.IsNullOrEmpty(strParam)) strParam = GetParamFromXML("允许位移量");
 			string strValue = strParam.Split(new char[] { ' ', 'm' })[0];
-			w.Write(double.Parse(strValue));
+			// A missing allowed settlement or uplift is written as 0, like the jack diameter.
+			w.Write(string.IsNullOrEmpty(strValue) ? 0.0 : double.Parse(strValue));
 			strParam = GetParamFromXML("最大允许上拔量");
 			if (string.IsNullOrEmpty(strParam)) strParam = GetParamFromXML("允许上拔量");
 			strValue = strParam.Split(new char[] { ' ', 'm' })[0];
-			w.Write(double.Parse(strValue));
+			w.Write(string.IsNullOrEmpty(strValue) ? 0.0 : double.Parse(strValue));
 			string strJackSn, strPressSN;
 			strParam = GetParamFromXML("千斤顶率定编号");
 			if (string.IsNullOrEmpty(strParam)) strParam = GetParamFromXML("千斤顶编号");

@@ -54,7 +54,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void DownChannelNeedsEveryValueUpChannelAny()
+        public void DownChannelNeedsEveryValueUpChannelAnyAndGetsItsOwnColumns()
         {
             DataTable table = Tables.JyTest(true);
             table.Rows[5]["S2"] = DBNull.Value;
@@ -68,6 +68,12 @@ namespace BelreRo.Tests
             Assert.False(source.Columns.Contains("位移通道1↑"));
             Assert.Equal(1.5f, source.Rows[3]["位移通道2↑"]);
             Assert.True(doc.IsIncludeUpChannel);
+
+            doc.IsDrawUpChannel = true;
+            doc.IsUp = true;
+            DataTable gather = doc.MakeGatherTable();
+            Assert.Equal(new[] { "本级上拔", "累计上拔", "本级上拔↑", "累计上拔↑" }, new[] { gather.Columns[4].ColumnName,
+                gather.Columns[5].ColumnName, gather.Columns[6].ColumnName, gather.Columns[7].ColumnName });
         }
 
         [Fact]
@@ -155,6 +161,8 @@ namespace BelreRo.Tests
             Assert.Equal(plain.Length + 4 + 144 * 42 + 532, source.Length);
             // An edit adds three readings in a block of its own.
             Assert.Equal(source.Length + 4 + 144 * 3, edited.Length);
+            string noUplift = Tables.SourceParam.Replace("<最大允许上拔量>0 mm</最大允许上拔量>", "");
+            Assert.Equal(source.Length, new JyDoc(Tables.JyTest(), Tables.JyBasic(noUplift, false, 1f)).MakeJycFile().Length);
             // The source head follows the 42 detail records: test method 行标慢速 (0), the counts
             // and the maximum load.
             int head = 8 + 508 + 4 + 4 + 120 * 42 + 4;
