@@ -28,8 +28,8 @@ namespace BelreRo
                 // stays width by height.
                 bmp.SetResolution(dpi, dpi);
                 using (MemoryStream ms = new MemoryStream(width * height + 1024))
+                using (Graphics graphics = Graphics.FromImage(bmp))
                 {
-                    Graphics graphics = Graphics.FromImage(bmp);
                     float x = 2, y = 1;
                     // The scale fits the 15 by 13 grid into both sides. For example, 300x200 gives
                     // scale 15.38 and 150x100 gives 7.69.
@@ -39,7 +39,7 @@ namespace BelreRo
                     graphics.Clear(Color.Transparent);
                     // The logo is drawn at offset (2,1) in pixels, because the translation is
                     // applied before the scale in the overload.
-                    graphics = DrawLogo(graphics, x, y, scale);
+                    DrawLogo(graphics, x, y, scale);
                     bmp.Save(ms, ImageFormat.Png);
                     byte[] arr = ms.ToArray();
                     graphics.Dispose();

@@ -608,6 +608,7 @@ namespace BelreRo
             using (Bitmap bitmap = new Bitmap(this.m_nImageWidth, this.m_nImageHeight))
             {
                 using (MemoryStream ms = new MemoryStream(this.m_nImageWidth * this.m_nImageHeight + 1024))
+                using (Graphics g = Graphics.FromImage(bitmap))
                 {
                     ResultCurve curve = new ResultCurve(this);
                     // ChannelId was turned into an array index during loading, and it selects the
@@ -622,7 +623,6 @@ namespace BelreRo
                     m_nImageWidth = ImageWidth;
                     m_nImageHeight = ImageHeight;
                     
-                    Graphics g = Graphics.FromImage(bitmap);
                     curve.OnDraw(g);
 
                     // The logo is drawn over the curve 80 pixels from the right edge, after OnDraw
