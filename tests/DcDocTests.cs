@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Text;
 using Xunit;
 
 namespace BelreRo.Tests
@@ -55,7 +56,7 @@ namespace BelreRo.Tests
             Assert.Contains("\"IsHighStrainTest\":true,\"LengthUnderSensor\":1.50,\"HammerDropHeight\":1.50,", high.ToJson());
             Assert.Equal(0, low.MakeSssFile()[16]);
             Assert.Equal(2, high.MakeSssFile()[16]);
-            Assert.Equal("GIF8", System.Text.Encoding.ASCII.GetString(high.MakeCurveImage(), 0, 4));
+            Assert.Equal("GIF8", Encoding.ASCII.GetString(high.MakeCurveImage(), 0, 4));
         }
 
         [Theory]
