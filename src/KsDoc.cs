@@ -272,12 +272,12 @@ namespace BelreRo
                 Graphics.FillEllipse(Brushes.Green, ellipseRect);
             }
             //画曲线
-            int i2 = xCount * 100;
+            int pointCount = xCount * 100;
             // xCount*100 samples across the axis, e.g. xCount 50 gives 5000 points. Any x past
             // maxPress is clamped, so the tail collapses onto one point.
-            PointF[] pt = new PointF[i2];
+            PointF[] pt = new PointF[pointCount];
             Pen MypenA = new Pen(Color.Green, 2f);
-            for (int i = 0; i < i2; i++)
+            for (int i = 0; i < pointCount; i++)
             {
                 x0 = xStep / 100 * i;
                 if (x0 > maxPress)
@@ -334,7 +334,7 @@ namespace BelreRo
             sk = 4;
             bk = 6;
 
-            if (dtType.Equals(Convert.ToByte(1)))
+            if (dtType == 1)
             {
                 recordList = new List<KsRecordStruct>();
                 DataTableReader dataReader = dbfData.CreateDataReader();
@@ -356,7 +356,7 @@ namespace BelreRo
                     recordList.Add(record);
                 }
 
-                //用група方法比 distinct方式快
+                //用group方法比distinct方式快
                 Int16[] grpArray = (from t in recordList.AsQueryable()
                                     group t by t.nGrade into g
                                     select g.Key).ToArray();
@@ -386,7 +386,7 @@ namespace BelreRo
                 }
 
             }
-            else if (dtType.Equals(Convert.ToByte(2)))
+            else if (dtType == 2)
             {
                 gradeList = new List<KsGradeStruct>();
                 DataTableReader dataReader = dbfData.CreateDataReader();
@@ -491,7 +491,7 @@ namespace BelreRo
             if ((dbfData == null) || (dbfData.Rows.Count < 2))
                 throw new ArgumentNullException("输入数据不完整");
 
-            if (!dtType.Equals(Convert.ToByte(1)) && !dtType.Equals(Convert.ToByte(2)))
+            if (dtType != 1 && dtType != 2)
                 throw new ArgumentNullException("数据表类型错误");
 
             InitData(dbfData, dtType);
