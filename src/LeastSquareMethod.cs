@@ -157,7 +157,7 @@ namespace BelreRo
                 x = x1;
                 // Newton step x1 = x - (f(x) - y) / f'(x). A zero slope gives an infinite or NaN
                 // x1, which is rejected below.
-                x1 = x - (fit(x) - y) / calcReciprocal(x);
+                x1 = x - (fit(x) - y) / calcDerivative(x);
                 ++i;
             } while ((Math.Abs(x - x1) > eps) && (i < 20));
 
@@ -177,7 +177,7 @@ namespace BelreRo
         /// </summary>
         /// <param name="x">给定的x值</param>
         /// <returns></returns>
-        private double calcReciprocal(double x)
+        private double calcDerivative(double x)
         {
             if (coefficient == null)
             {
