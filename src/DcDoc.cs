@@ -620,9 +620,6 @@ namespace BelreRo
                     curve.IsShowParam = this.IsShowParam;
                     curve.IsShowSource = this.IsShowSource;
 
-                    m_nImageWidth = ImageWidth;
-                    m_nImageHeight = ImageHeight;
-                    
                     curve.OnDraw(g);
 
                     // The logo is drawn over the curve 80 pixels from the right edge, after OnDraw
@@ -1129,7 +1126,7 @@ namespace BelreRo
                 float AdRef = 1.0f;
                 if (SignalType == 0)
                 {
-                    AdRef =(float) 49050.004f / (32768 * SampleGain*Sensitivity);
+                    AdRef = 49050.004f / (32768 * SampleGain*Sensitivity);
                     // For WP instruments the velocity scale is doubled, and the other signal type
                     // is divided by 500, before the common multiplication by 1000.
                     if (isWp==1)
@@ -1137,7 +1134,7 @@ namespace BelreRo
                 }
                 else
                 {
-                    AdRef =(float)  50.0f / (32768 * SampleGain*Sensitivity);
+                    AdRef = 50.0f / (32768 * SampleGain*Sensitivity);
                     if (isWp == 1)
                         AdRef /= 500;
                     AdRef *= 1000;
@@ -1166,7 +1163,7 @@ namespace BelreRo
                     count += data[j];
                 }
 
-                float fValue = (float) count / (float)length;
+                float fValue = count / length;
                 float[] fData;
                 fData = new float[data.Length];
 
@@ -1272,13 +1269,13 @@ namespace BelreRo
                 // eps is chosen so that the gain grows exponentially from cur and reaches pile_exp
                 // at the end index i. For example, with pile_exp = 4 and 500 samples between them,
                 // eps = ln 4 / 500, about 0.00277.
-                eps = (float)(Math.Log((double)pile_exp) / j);
+                eps = (float)(Math.Log(pile_exp) / j);
 
                 j = cur;
 
                 while (j < i)
                 {
-                    factor = Math.Exp((double)(eps * (j - cur + 1)));
+                    factor = Math.Exp(eps * (j - cur + 1));
                     float value = data[j] * (float)factor;
                     // This writes into the caller's array as well, and then the result is copied
                     // into ftemp.
@@ -1292,7 +1289,7 @@ namespace BelreRo
                 for (j = i; j < length; j++)
                 {
                     eps = data[j];
-                    eps *= (float)pile_exp;
+                    eps *= pile_exp;
 
                     data[j] = eps;
                 }
@@ -1783,7 +1780,7 @@ namespace BelreRo
                 Graphics.Clear(this.m_Style.crBkgnd);
 
                 // One sample takes m_fXScale pixels, so the full record fills the curve width.
-                this.m_fXScale = this.m_rcCurve.Width / (float)this.m_Doc.Channel[this.m_SelectChannel].SampleLength;
+                this.m_fXScale = this.m_rcCurve.Width / this.m_Doc.Channel[this.m_SelectChannel].SampleLength;
                 // The curve's peak absolute value fills 95% of half the plot height. If m_fYMax is
                 // 0 (a flat signal) or negative (see CalcMaxMinValue), the scale becomes infinite
                 // or inverted.
@@ -1861,15 +1858,13 @@ namespace BelreRo
                 Points[3] = TopPoint;
                 if (bVert)
                 {
-                    float fPosY;
-                    Points[1].Y = Points[2].Y = fPosY = TopPoint.Y + this.m_Style.fArrowWidth;
+                    Points[1].Y = Points[2].Y = TopPoint.Y + this.m_Style.fArrowWidth;
                     Points[1].X = TopPoint.X - this.m_Style.fArrowHeight / 2;
                     Points[2].X = TopPoint.X + this.m_Style.fArrowHeight / 2;
                 }
                 else
                 {
-                    float fPosX;
-                    Points[1].X = Points[2].X = fPosX = TopPoint.X - this.m_Style.fArrowWidth;
+                    Points[1].X = Points[2].X = TopPoint.X - this.m_Style.fArrowWidth;
                     Points[1].Y = TopPoint.Y - this.m_Style.fArrowHeight / 2;
                     Points[2].Y = TopPoint.Y + this.m_Style.fArrowHeight / 2;
                 }
@@ -2160,7 +2155,7 @@ namespace BelreRo
                 // The pile bottom is measured in samples after the head: the round trip 2L/c in µs
                 // divided by the interval. With 20 m at 3600 m/s and 20 µs per sample, this gives
                 // about 555.6.
-                this.m_pileBot = (float)this.m_Doc.ResultPileLength * 2 * 1000000 / this.m_Doc.ResultVelocity / this.m_Doc.Channel[this.m_SelectChannel].SampleInterval;
+                this.m_pileBot = this.m_Doc.ResultPileLength * 2 * 1000000 / this.m_Doc.ResultVelocity / this.m_Doc.Channel[this.m_SelectChannel].SampleInterval;
             }
             /// <summary>
             /// 
@@ -2179,8 +2174,7 @@ namespace BelreRo
                 short idMaxAbsVelflag = 0;
                 short idMaxAbsVel = 0;
                 // For high-strain records ResultVelData is the channel's Data.
-                float maxAbsVelData = Math.Abs(this.m_Doc.Channel[this.m_SelectChannel].ResultVelData[0]);
-                this.m_fYMax = maxAbsVelData;
+                this.m_fYMax = Math.Abs(this.m_Doc.Channel[this.m_SelectChannel].ResultVelData[0]);
                 idMaxAbsVelflag = 1;
                 while (idMaxAbsVelflag < this.m_Doc.Channel[this.m_SelectChannel].SampleLength)
                 {
@@ -2315,7 +2309,7 @@ namespace BelreRo
                 PilePoint.Y = this.m_rcCurve.Top;
                 PointF PilePoint1;
                 PilePoint1 = new System.Drawing.PointF();
-                PilePoint1.X = (float)PilePoint.X;
+                PilePoint1.X = PilePoint.X;
                 PilePoint1.Y = this.m_rcCurve.Bottom;
                 Graphics.DrawLine(this.m_PenBot, PilePoint, PilePoint1);
                 PilePoint.X = rBack.Right;
