@@ -415,46 +415,46 @@ namespace BelreRo
             // The file layout is a 720-byte header, then one block of 64 * 33 = 2112 bytes per
             // channel. Each block has a 64-byte channel header followed by up to 1024 samples of 2
             // bytes each. A channel longer than 1024 samples is cut to its first 1024.
-            byte[] m_pbyTmp = new byte[720 + 64 * 33 * this.Channel.Length];
-            byte[] m_pbyStr = new byte[0];
+            byte[] pbyFile = new byte[720 + 64 * 33 * this.Channel.Length];
+            byte[] pbyStr = new byte[0];
 
             // Strings are GB2312 bytes copied without a terminator or length check. Their fields
             // rely on the zero-initialised buffer, and a long value runs into the field that
             // follows.
-            m_pbyStr = StringToBytes("RS-V2.00");                           // version
-            Array.Copy(m_pbyStr, 0, m_pbyTmp, 0, m_pbyStr.Length);
+            pbyStr = StringToBytes("RS-V2.00");                           // version
+            Array.Copy(pbyStr, 0, pbyFile, 0, pbyStr.Length);
             // Offset 16 holds 2 for a high-strain record and 0 otherwise.
-            m_pbyTmp[16] = (byte)(this.IsHighStrainTest ? 2 : 0);
-            m_pbyStr = StringToBytes(this.SerialNo);                           // 编号
-            Array.Copy(m_pbyStr, 0, m_pbyTmp, 52, m_pbyStr.Length);             
-            m_pbyStr = StringToBytes(this.PileNo);                             // 桩号
-            Array.Copy(m_pbyStr, 0, m_pbyTmp, 128 + 20, m_pbyStr.Length);       
-            m_pbyStr = StringToBytes(this.ShangGangZheng);                     // 上岗证编号
-            Array.Copy(m_pbyStr, 0, m_pbyTmp, 241, m_pbyStr.Length);   
+            pbyFile[16] = (byte)(this.IsHighStrainTest ? 2 : 0);
+            pbyStr = StringToBytes(this.SerialNo);                           // 编号
+            Array.Copy(pbyStr, 0, pbyFile, 52, pbyStr.Length);             
+            pbyStr = StringToBytes(this.PileNo);                             // 桩号
+            Array.Copy(pbyStr, 0, pbyFile, 128 + 20, pbyStr.Length);       
+            pbyStr = StringToBytes(this.ShangGangZheng);                     // 上岗证编号
+            Array.Copy(pbyStr, 0, pbyFile, 241, pbyStr.Length);   
 
-            m_pbyStr = StringToBytes(this.MachineId);                          // 仪器编号
-            Array.Copy(m_pbyStr, 0, m_pbyTmp, 209, m_pbyStr.Length);
+            pbyStr = StringToBytes(this.MachineId);                          // 仪器编号
+            Array.Copy(pbyStr, 0, pbyFile, 209, pbyStr.Length);
 
             
-            Array.Copy(BitConverter.GetBytes(this.PileLength), 0, m_pbyTmp, 337, 4);        // 桩长
-            Array.Copy(BitConverter.GetBytes(this.PileVelocity), 0, m_pbyTmp, 341, 4);    //波速
+            Array.Copy(BitConverter.GetBytes(this.PileLength), 0, pbyFile, 337, 4);        // 桩长
+            Array.Copy(BitConverter.GetBytes(this.PileVelocity), 0, pbyFile, 341, 4);    //波速
             int nStrength = 0;
             // The strength text is parsed from its second character onward, so a strength such as
             // "C30" writes 30. Only the low two bytes of the int are stored.
             if (this.ConcreteStrength.Length > 0 && Int32.TryParse(this.ConcreteStrength.Substring(1), out nStrength))
             {
-                Array.Copy(BitConverter.GetBytes(nStrength), 0, m_pbyTmp, 164, 2);       //设计混凝土强度
+                Array.Copy(BitConverter.GetBytes(nStrength), 0, pbyFile, 164, 2);       //设计混凝土强度
 
             }
 
             // The channel count is stored in one byte, so 256 or more channels wrap around.
-            m_pbyTmp[345] = (byte)(this.Channel.Length & 0xff);
+            pbyFile[345] = (byte)(this.Channel.Length & 0xff);
 
-            Array.Copy(BitConverter.GetBytes(this.HammerWeight), 0, m_pbyTmp, 347, 4);
+            Array.Copy(BitConverter.GetBytes(this.HammerWeight), 0, pbyFile, 347, 4);
 
-            Array.Copy(BitConverter.GetBytes(this.SectionArea), 0, m_pbyTmp, 351, 4);
+            Array.Copy(BitConverter.GetBytes(this.SectionArea), 0, pbyFile, 351, 4);
 
-            Array.Copy(BitConverter.GetBytes(this.Density), 0, m_pbyTmp, 355, 4);
+            Array.Copy(BitConverter.GetBytes(this.Density), 0, pbyFile, 355, 4);
 
             for (int i = 0; i < this.Channel.Length; i++)
             {
@@ -462,119 +462,119 @@ namespace BelreRo
                 // not marked high strain.
                 if (this.Channel[i].SignalType == 2 && !this.IsHighStrainTest)   //仪器没有设置高应变时候默认为动静
                 {
-                    m_pbyTmp[359] = 1; // 是否进行动静测试 0无 1是
+                    pbyFile[359] = 1; // 是否进行动静测试 0无 1是
                     break;
                 }
             }
 
-            string[] temp1;
-            int int_temp1, int_temp2;
+            string[] arrPd;
+            int pd, sidelen;
             // The diameter text is split on Φ and ×, and a leading Φ leaves no empty element, so
             // "Φ600" gives 600 alone and "Φ390×75" gives 390 and 75.
-            temp1 = this.PileDiameter.Split(new char[] { 'Φ', '×' }, StringSplitOptions.RemoveEmptyEntries);
-            int_temp1 = 0;
-            int_temp2 = 0;
-            Int32.TryParse(temp1.Length > 0 ? temp1[0] : "", out int_temp1);
-            if (temp1.Length >= 2)
+            arrPd = this.PileDiameter.Split(new char[] { 'Φ', '×' }, StringSplitOptions.RemoveEmptyEntries);
+            pd = 0;
+            sidelen = 0;
+            Int32.TryParse(arrPd.Length > 0 ? arrPd[0] : "", out pd);
+            if (arrPd.Length >= 2)
             {
-                Int32.TryParse(temp1[1], out int_temp2);
+                Int32.TryParse(arrPd[1], out sidelen);
             }
-            if (int_temp1 > 0 && int_temp2 > 0)   // Φ390×75 
+            if (pd > 0 && sidelen > 0)   // Φ390×75 
             {
                 // Offset 166 flags a two-part diameter. Both parts are then written as 32-bit ints
                 // at 168 and 172.
-                m_pbyTmp[128 + 38] = 1;
-                Array.Copy(BitConverter.GetBytes(int_temp1), 0, m_pbyTmp, 168, 4);
-                Array.Copy(BitConverter.GetBytes(int_temp2), 0, m_pbyTmp, 172, 4);
+                pbyFile[128 + 38] = 1;
+                Array.Copy(BitConverter.GetBytes(pd), 0, pbyFile, 168, 4);
+                Array.Copy(BitConverter.GetBytes(sidelen), 0, pbyFile, 172, 4);
                
             }
             else     // Φ600
             {
                 // With only one number, whichever of the two values is positive is written at 168.
                 // If neither parses, the field stays zero.
-                int_temp1 = int_temp1 > int_temp2 ? int_temp1 : int_temp2;
-                if (int_temp1 > 0)
+                pd = pd > sidelen ? pd : sidelen;
+                if (pd > 0)
                 {
-                    Array.Copy(BitConverter.GetBytes(int_temp1), 0, m_pbyTmp, 168, 4);
+                    Array.Copy(BitConverter.GetBytes(pd), 0, pbyFile, 168, 4);
                 }
             }
 
             
             // The test time is written as 16-bit little-endian words: year, then month, day of
             // week, day, hour, minute and second, each taking the low byte of a 2-byte slot.
-            m_pbyTmp[176] = (byte)(this.TestTime.Year & 0xff);
-            m_pbyTmp[177] = (byte)(this.TestTime.Year >> 8);
-            m_pbyTmp[178] = (byte)(this.TestTime.Month & 0xff);
-            m_pbyTmp[180] = (byte)((int)this.TestTime.DayOfWeek & 0xff);
-            m_pbyTmp[182] = (byte)(this.TestTime.Day & 0xff);
-            m_pbyTmp[184] = (byte)(this.TestTime.Hour & 0xff);
-            m_pbyTmp[186] = (byte)(this.TestTime.Minute & 0xff);
-            m_pbyTmp[188] = (byte)(this.TestTime.Second & 0xff);
+            pbyFile[176] = (byte)(this.TestTime.Year & 0xff);
+            pbyFile[177] = (byte)(this.TestTime.Year >> 8);
+            pbyFile[178] = (byte)(this.TestTime.Month & 0xff);
+            pbyFile[180] = (byte)((int)this.TestTime.DayOfWeek & 0xff);
+            pbyFile[182] = (byte)(this.TestTime.Day & 0xff);
+            pbyFile[184] = (byte)(this.TestTime.Hour & 0xff);
+            pbyFile[186] = (byte)(this.TestTime.Minute & 0xff);
+            pbyFile[188] = (byte)(this.TestTime.Second & 0xff);
 
 
             // The GPS fields are written only when they are valid. Otherwise the flag and the
             // coordinates stay zero.
             if (this.GpsIsValid)
             {
-                m_pbyTmp[192] = 1;
-                Array.Copy(BitConverter.GetBytes(this.GpsLongitude), 0, m_pbyTmp, 193, 8);
-                Array.Copy(BitConverter.GetBytes(this.GpsLatitude), 0, m_pbyTmp, 201, 8);
+                pbyFile[192] = 1;
+                Array.Copy(BitConverter.GetBytes(this.GpsLongitude), 0, pbyFile, 193, 8);
+                Array.Copy(BitConverter.GetBytes(this.GpsLatitude), 0, pbyFile, 201, 8);
             }
 
             
             // The length, velocity and high-strain parameters are written again in a second header
             // area starting at 401. Hammer weight is divided by 1000 here, while offset 347 holds
             // the raw value.
-            Array.Copy(BitConverter.GetBytes(this.PileLength), 0, m_pbyTmp, 401, 4);
-            Array.Copy(BitConverter.GetBytes(this.PileVelocity), 0, m_pbyTmp, 405, 4);
-            Array.Copy(BitConverter.GetBytes(this.LengthUnderSensor), 0, m_pbyTmp, 409, 4);
-            Array.Copy(BitConverter.GetBytes(this.HammerWeight / 1000), 0, m_pbyTmp, 413, 4);
-            Array.Copy(BitConverter.GetBytes(this.HammerDropHeight), 0, m_pbyTmp, 417, 4);
-            Array.Copy(BitConverter.GetBytes(this.SectionArea), 0, m_pbyTmp, 421, 4);
-            Array.Copy(BitConverter.GetBytes(this.BottomArea), 0, m_pbyTmp, 425, 4);
-            Array.Copy(BitConverter.GetBytes(this.Density), 0, m_pbyTmp, 429, 4);
-            Array.Copy(BitConverter.GetBytes(this.SectionCircum), 0, m_pbyTmp, 433, 4);
-            Array.Copy(BitConverter.GetBytes(this.Jc), 0, m_pbyTmp, 437, 4);
-            Array.Copy(BitConverter.GetBytes(this.DepthIn), 0, m_pbyTmp, 441, 4);
-            Array.Copy(BitConverter.GetBytes(this.Vs), 0, m_pbyTmp, 445, 4);
+            Array.Copy(BitConverter.GetBytes(this.PileLength), 0, pbyFile, 401, 4);
+            Array.Copy(BitConverter.GetBytes(this.PileVelocity), 0, pbyFile, 405, 4);
+            Array.Copy(BitConverter.GetBytes(this.LengthUnderSensor), 0, pbyFile, 409, 4);
+            Array.Copy(BitConverter.GetBytes(this.HammerWeight / 1000), 0, pbyFile, 413, 4);
+            Array.Copy(BitConverter.GetBytes(this.HammerDropHeight), 0, pbyFile, 417, 4);
+            Array.Copy(BitConverter.GetBytes(this.SectionArea), 0, pbyFile, 421, 4);
+            Array.Copy(BitConverter.GetBytes(this.BottomArea), 0, pbyFile, 425, 4);
+            Array.Copy(BitConverter.GetBytes(this.Density), 0, pbyFile, 429, 4);
+            Array.Copy(BitConverter.GetBytes(this.SectionCircum), 0, pbyFile, 433, 4);
+            Array.Copy(BitConverter.GetBytes(this.Jc), 0, pbyFile, 437, 4);
+            Array.Copy(BitConverter.GetBytes(this.DepthIn), 0, pbyFile, 441, 4);
+            Array.Copy(BitConverter.GetBytes(this.Vs), 0, pbyFile, 445, 4);
             
             for (int i1 = 0; i1 < this.Channel.Length; i1++)
             {
                 // The channel header starts at 720 + 2112 * index. The samples begin 64 bytes
                 // later.
                 int j1 = 720 + 64 * 33 * i1;
-                Array.Copy(BitConverter.GetBytes(this.Channel[i1].SensorSensitive), 0, m_pbyTmp, j1, 4);
-                Array.Copy(BitConverter.GetBytes(this.Channel[i1].SampleInterval), 0, m_pbyTmp, j1 + 4, 4);
+                Array.Copy(BitConverter.GetBytes(this.Channel[i1].SensorSensitive), 0, pbyFile, j1, 4);
+                Array.Copy(BitConverter.GetBytes(this.Channel[i1].SampleInterval), 0, pbyFile, j1 + 4, 4);
                 int sampleCount = Math.Min((int)this.Channel[i1].SampleLength, 1024);
-                m_pbyTmp[j1 + 8] = (byte)(sampleCount & 0xFF);
-                m_pbyTmp[j1 + 9] = (byte)(sampleCount >> 8);
+                pbyFile[j1 + 8] = (byte)(sampleCount & 0xFF);
+                pbyFile[j1 + 9] = (byte)(sampleCount >> 8);
                 // The gain is written as a float, although it is stored as a short.
-                Array.Copy(BitConverter.GetBytes((float)this.Channel[i1].SampleGain), 0, m_pbyTmp, j1 + 10, 4);
+                Array.Copy(BitConverter.GetBytes((float)this.Channel[i1].SampleGain), 0, pbyFile, j1 + 10, 4);
                 // Offsets 17, 23, 25 and the other gaps in the channel header stay zero.
-                m_pbyTmp[j1 + 16] = this.Channel[i1].SignalType;
+                pbyFile[j1 + 16] = this.Channel[i1].SignalType;
                
-                m_pbyTmp[j1 + 18] = (byte)(this.Channel[i1].FilterFrequency & 0xFF);
-                m_pbyTmp[j1 + 19] = (byte)(this.Channel[i1].FilterFrequency >> 8);
+                pbyFile[j1 + 18] = (byte)(this.Channel[i1].FilterFrequency & 0xFF);
+                pbyFile[j1 + 19] = (byte)(this.Channel[i1].FilterFrequency >> 8);
                 
-                m_pbyTmp[j1 + 20] = (byte)(this.Channel[i1].SampleTime.Year & 0xFF);
-                m_pbyTmp[j1 + 21] = (byte)(this.Channel[i1].SampleTime.Year >> 8);
-                m_pbyTmp[j1 + 22] = (byte)(this.Channel[i1].SampleTime.Month & 0xFF);
-                m_pbyTmp[j1 + 24] = (byte)((int)this.Channel[i1].SampleTime.DayOfWeek & 0xFF);
-                m_pbyTmp[j1 + 26] = (byte)(this.Channel[i1].SampleTime.Day & 0xFF);
-                m_pbyTmp[j1 + 28] = (byte)(this.Channel[i1].SampleTime.Hour & 0xFF);
-                m_pbyTmp[j1 + 30] = (byte)(this.Channel[i1].SampleTime.Minute & 0xFF);
-                m_pbyTmp[j1 + 32] = (byte)(this.Channel[i1].SampleTime.Second & 0xFF);
+                pbyFile[j1 + 20] = (byte)(this.Channel[i1].SampleTime.Year & 0xFF);
+                pbyFile[j1 + 21] = (byte)(this.Channel[i1].SampleTime.Year >> 8);
+                pbyFile[j1 + 22] = (byte)(this.Channel[i1].SampleTime.Month & 0xFF);
+                pbyFile[j1 + 24] = (byte)((int)this.Channel[i1].SampleTime.DayOfWeek & 0xFF);
+                pbyFile[j1 + 26] = (byte)(this.Channel[i1].SampleTime.Day & 0xFF);
+                pbyFile[j1 + 28] = (byte)(this.Channel[i1].SampleTime.Hour & 0xFF);
+                pbyFile[j1 + 30] = (byte)(this.Channel[i1].SampleTime.Minute & 0xFF);
+                pbyFile[j1 + 32] = (byte)(this.Channel[i1].SampleTime.Second & 0xFF);
                 j1 += 64;
                 for (int k = 0; k < sampleCount; k++)
                 {
                     short sc = this.Channel[i1].SourceData[k];
-                    m_pbyTmp[j1] = (byte)(sc & 0xFF);
+                    pbyFile[j1] = (byte)(sc & 0xFF);
                     j1++;
-                    m_pbyTmp[j1] = (byte)(sc >> 8);
+                    pbyFile[j1] = (byte)(sc >> 8);
                     j1++;
                 }
             }
-            return m_pbyTmp;
+            return pbyFile;
         }
 
         /// <summary>
@@ -625,13 +625,13 @@ namespace BelreRo
                     // The logo is drawn over the curve 80 pixels from the right edge, after OnDraw
                     // has finished.
                     byte[] data = Common.DrawLogo(64, 64);
-                    MemoryStream tp = new MemoryStream(data);
-                    Image img = Image.FromStream(tp);
+                    MemoryStream logoStream = new MemoryStream(data);
+                    Image img = Image.FromStream(logoStream);
                     // The logo's top is fixed at y = 48 whatever the image height.
                     PointF point = new PointF(bitmap.Width - 80, 48.0f);
                     g.DrawImage(img, point);
                     img.Dispose();
-                    tp.Dispose();
+                    logoStream.Dispose();
 
                     // The GIF is encoded before the Graphics is disposed. Drawing is done by this
                     // point.
@@ -726,8 +726,8 @@ namespace BelreRo
                 // is 20 * 2 * 1000000 / 3600, about 11111 µs. It is computed before any result row
                 // can change these values only when the three-table path has already filled them
                 // in, so the result row must be read first.
-                float ft_time = this.ResultPileLength*2*1000000/this.ResultVelocity;
-                this.Channel[i] = new ChannelData(channelData.Rows[i], this.IsHighStrainTest,this.isWp, this.ChannelId,this.IsShowSource,ft_time);
+                float pilebot_time = this.ResultPileLength*2*1000000/this.ResultVelocity;
+                this.Channel[i] = new ChannelData(channelData.Rows[i], this.IsHighStrainTest,this.isWp, this.ChannelId,this.IsShowSource,pilebot_time);
                 // ChannelId arrives as a database channel Id from the result row and is replaced
                 // here by the array index of the matching channel, which Curve.SelectChannel later
                 // uses as an index. Each Id is compared with the Id the result row gave, so a
@@ -1922,12 +1922,12 @@ namespace BelreRo
             /// 
             /// </summary>
             /// <param name="Graphics"></param>
-            /// <param name="m_IsShowParam"></param>
-            protected virtual void DrawPrintParam(Graphics Graphics, bool m_IsShowParam)
+            /// <param name="isShowParam"></param>
+            protected virtual void DrawPrintParam(Graphics Graphics, bool isShowParam)
             {
-                if (!m_IsShowParam)
+                if (!isShowParam)
                     return;
-                string temp1 = "";
+                string strText = "";
                 StringFormat strFormat = new System.Drawing.StringFormat(System.Drawing.StringFormatFlags.NoWrap | System.Drawing.StringFormatFlags.NoClip);
                 SolidBrush Brush = new SolidBrush(this.m_Style.ScaleFont.Color);
                 PointF ParamPos;
@@ -1941,40 +1941,40 @@ namespace BelreRo
                 for (i = 0; i < 6; i++)
                 {
                     ParamPos.X = this.m_rcParam.Left + posX * i + this.m_FontScale.Size;
-                    if (i == 0) temp1 = "桩号:" + this.m_Doc.PileNo;
-                    else if (i == 1) temp1 = "桩径:" + this.m_Doc.PileDiameter;
-                    else if (i == 2) temp1 = "强度:" + this.m_Doc.ConcreteStrength;
-                    else if (i == 3) temp1 = String.Format("波速:" + this.m_Doc.PileVelocity.ToString());
+                    if (i == 0) strText = "桩号:" + this.m_Doc.PileNo;
+                    else if (i == 1) strText = "桩径:" + this.m_Doc.PileDiameter;
+                    else if (i == 2) strText = "强度:" + this.m_Doc.ConcreteStrength;
+                    else if (i == 3) strText = String.Format("波速:" + this.m_Doc.PileVelocity.ToString());
                     else if (i == 4)
                     {
                         // Any grade outside 1 to 4, including the default 0, shows no class.
                         switch (this.m_Doc.PileGrade)
                         {
                             case 1:
-                                temp1 = "类别:I类";
+                                strText = "类别:I类";
                                 break;
                             case 2:
-                                temp1 = "类别:Ⅱ类";
+                                strText = "类别:Ⅱ类";
                                 break;
                             case 3:
-                                temp1 = "类别:Ⅲ类";
+                                strText = "类别:Ⅲ类";
                                 break;
                             case 4:
-                                temp1 = "类别:Ⅳ类";
+                                strText = "类别:Ⅳ类";
                                 break;
                             default:
-                                temp1 = "类别:";
+                                strText = "类别:";
                                 break;
                         }
                     }
                     else if (i == 5)
                     {
-                        temp1 = "测试时间:" + this.m_Doc.TestTime.ToString();
+                        strText = "测试时间:" + this.m_Doc.TestTime.ToString();
                         // The test time is moved three font sizes left to make room for its longer
                         // text.
                         ParamPos.X -= this.m_FontScale.Size * 3;
                     }
-                    Graphics.DrawString(temp1, m_FontScale, Brush, ParamPos, strFormat);
+                    Graphics.DrawString(strText, m_FontScale, Brush, ParamPos, strFormat);
                 }
                 Brush.Dispose();
             }
@@ -2090,8 +2090,8 @@ namespace BelreRo
                     // The labels run from -5 to 5 fifths of m_fYMax (m_fYMin is 0). They are
                     // placed over 90% of the plot height, while the curve uses 95%, so the labels
                     // are approximate.
-                    float m_fTemp = this.m_fYMin + (this.m_fYMax - this.m_fYMin) * i / 5;
-                    strTemp = String.Format("{0:F2}", m_fTemp);
+                    float fValue = this.m_fYMin + (this.m_fYMax - this.m_fYMin) * i / 5;
+                    strTemp = String.Format("{0:F2}", fValue);
                     Graphics.DrawString(strTemp, m_FontScale, Brush, ScalePos, strFormat);
                 }
 
@@ -2171,20 +2171,20 @@ namespace BelreRo
 
                 this.m_fXMax = this.m_Doc.Channel[this.m_SelectChannel].SampleLength * this.m_Doc.Channel[this.m_SelectChannel].SampleInterval / 1000.0f;
 
-                short idMaxAbsVelflag = 0;
+                short idCurVel = 0;
                 short idMaxAbsVel = 0;
                 // For high-strain records ResultVelData is the channel's Data.
                 this.m_fYMax = Math.Abs(this.m_Doc.Channel[this.m_SelectChannel].ResultVelData[0]);
-                idMaxAbsVelflag = 1;
-                while (idMaxAbsVelflag < this.m_Doc.Channel[this.m_SelectChannel].SampleLength)
+                idCurVel = 1;
+                while (idCurVel < this.m_Doc.Channel[this.m_SelectChannel].SampleLength)
                 {
-                    float cur_input = Math.Abs(this.m_Doc.Channel[this.m_SelectChannel].ResultVelData[idMaxAbsVelflag]);
+                    float cur_input = Math.Abs(this.m_Doc.Channel[this.m_SelectChannel].ResultVelData[idCurVel]);
                     if (cur_input > this.m_fYMax)
                     {
                         this.m_fYMax = cur_input;
-                        idMaxAbsVel = idMaxAbsVelflag;
+                        idMaxAbsVel = idCurVel;
                     }
-                    idMaxAbsVelflag++;
+                    idCurVel++;
                 }
                 // After the search, m_fYMax is set to the signed value at the peak, not to its
                 // magnitude. A negative peak therefore gives a negative Y scale.
