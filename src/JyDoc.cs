@@ -173,15 +173,15 @@ namespace BelreRo
 			{
 				// The grades and records are structs: the modified copy must be written back into
 				// the list, or the change is lost.
-				JyGradeStruct m_grade = m_JyData[i];
-				for (int j = 0; j < m_grade.RecordList.Count; j++)
+				JyGradeStruct grade = m_JyData[i];
+				for (int j = 0; j < grade.RecordList.Count; j++)
 				{
-					JyRecordStruct m_data = m_grade.RecordList[j];
-					m_data.fQGrade /= m_fBoardArea;
-					m_grade.RecordList[j] = m_data;
+					JyRecordStruct record = grade.RecordList[j];
+					record.fQGrade /= m_fBoardArea;
+					grade.RecordList[j] = record;
 				}
-				m_grade.fQGrade /= m_fBoardArea;
-				m_JyData[i] = m_grade;
+				grade.fQGrade /= m_fBoardArea;
+				m_JyData[i] = grade;
 			}
 		}
 		private void kPaTokN()							//  设置不是kPa，把kPa转为kN
@@ -190,15 +190,15 @@ namespace BelreRo
 			m_JyDataInfo.fQMax *= m_fBoardArea;
 			for (int i = 0; i < m_JyData.Count; i++)
 			{
-				JyGradeStruct m_grade = m_JyData[i];
-				for (int j = 0; j < m_grade.RecordList.Count; j++)
+				JyGradeStruct grade = m_JyData[i];
+				for (int j = 0; j < grade.RecordList.Count; j++)
 				{
-					JyRecordStruct m_data = m_grade.RecordList[j];
-					m_data.fQGrade *= m_fBoardArea;
-					m_grade.RecordList[j] = m_data;
+					JyRecordStruct record = grade.RecordList[j];
+					record.fQGrade *= m_fBoardArea;
+					grade.RecordList[j] = record;
 				}
-				m_grade.fQGrade *= m_fBoardArea;
-				m_JyData[i] = m_grade;
+				grade.fQGrade *= m_fBoardArea;
+				m_JyData[i] = grade;
 			}
 		}
 
@@ -295,14 +295,14 @@ namespace BelreRo
 				{
 					for (int j = 0; j < Grade.RecordList.Count; j++)
 					{
-						JyRecordStruct temp2 = Grade.RecordList[j];
-						if (temp2.nIndex == Record.nIndex)
+						JyRecordStruct oldRecord = Grade.RecordList[j];
+						if (oldRecord.nIndex == Record.nIndex)
 						{
 							// A second record with the same grade and index is treated as an edit.
 							// Both versions go to the change list, and the one with the higher nId
 							// is kept in the data.
-							AppendToChangedList(temp2, Record); // 修改后的数据
-							if (temp2.nId < Record.nId)
+							AppendToChangedList(oldRecord, Record); // 修改后的数据
+							if (oldRecord.nId < Record.nId)
 							{
 								Grade.RecordList[j] = Record;
 								m_JyData[i] = Grade;
@@ -310,7 +310,7 @@ namespace BelreRo
 							flag = true;
 							break;
 						}
-						else if (temp2.nIndex > Record.nIndex)
+						else if (oldRecord.nIndex > Record.nIndex)
 						{
 							Grade.RecordList.Insert(j, Record);
 							m_JyData[i] = Grade;
@@ -433,34 +433,34 @@ namespace BelreRo
 			float fSMin = +float.MaxValue, fSMax = float.MinValue, fUpSMin = +float.MaxValue, fUpSMax = float.MinValue, qMax = float.MinValue;
 			for (int i = 0; i < m_JyData.Count; i++)
 			{
-				JyGradeStruct m_temp = m_JyData[i];
+				JyGradeStruct curGrade = m_JyData[i];
 				// A grade's end values come from its last record, and its in-grade settlement is
 				// the end value minus the previous grade's end. End values of 1.2 and 3.0 mm give
 				// in-grade values of 1.2 and 1.8.
-				JyRecordStruct JyData = m_temp.RecordList[m_temp.RecordList.Count - 1];
-				m_temp.nTime = JyData.nTimeCount;
-				m_temp.nTotalTime = (short)(nGraderTime + JyData.nTimeCount);
-				m_temp.fSEnd = JyData.fSAverage;
-				m_temp.fSInGrade = m_temp.fSEnd - fs;
-				m_temp.fSUpEnd = JyData.fUpSAverage;
-				m_temp.fSUpInGrade = m_temp.fSUpEnd - fs2;
-				m_JyData[i] = m_temp;
-				nGraderTime = m_temp.nTotalTime;
-				fs = m_temp.fSEnd;
-				fs2 = m_temp.fSUpEnd;
+				JyRecordStruct record = curGrade.RecordList[curGrade.RecordList.Count - 1];
+				curGrade.nTime = record.nTimeCount;
+				curGrade.nTotalTime = (short)(nGraderTime + record.nTimeCount);
+				curGrade.fSEnd = record.fSAverage;
+				curGrade.fSInGrade = curGrade.fSEnd - fs;
+				curGrade.fSUpEnd = record.fUpSAverage;
+				curGrade.fSUpInGrade = curGrade.fSUpEnd - fs2;
+				m_JyData[i] = curGrade;
+				nGraderTime = curGrade.nTotalTime;
+				fs = curGrade.fSEnd;
+				fs2 = curGrade.fSUpEnd;
 				// The first grade whose direction is not 1 marks where unloading starts. Every
 				// grade after it counts as unloading, whatever its direction.
-				if (nLoadGradeCount == -1 && m_temp.nDirect != 1) nLoadGradeCount = (short)i;
-				nMaxTime = Math.Max(m_temp.nTime, nMaxTime);
-				for (int j = 0; j < m_temp.RecordList.Count; j++)
+				if (nLoadGradeCount == -1 && curGrade.nDirect != 1) nLoadGradeCount = (short)i;
+				nMaxTime = Math.Max(curGrade.nTime, nMaxTime);
+				for (int j = 0; j < curGrade.RecordList.Count; j++)
 				{
-					JyData = m_temp.RecordList[j];
-					fSMin = Math.Min(JyData.fSAverage, fSMin);
-					fSMax = Math.Max(JyData.fSAverage, fSMax);
-					fUpSMin = Math.Min(JyData.fUpSAverage, fUpSMin);
-					fUpSMax = Math.Max(JyData.fUpSAverage, fUpSMax);
+					record = curGrade.RecordList[j];
+					fSMin = Math.Min(record.fSAverage, fSMin);
+					fSMax = Math.Max(record.fSAverage, fSMax);
+					fUpSMin = Math.Min(record.fUpSAverage, fUpSMin);
+					fUpSMax = Math.Max(record.fUpSAverage, fUpSMax);
 				}
-				qMax = Math.Max(m_temp.fQGrade, qMax);
+				qMax = Math.Max(curGrade.fQGrade, qMax);
 			}
 			// With no rows the info stays at its defaults: counts 0 and empty lists.
 			if (m_JyData.Count > 0)
@@ -753,26 +753,26 @@ namespace BelreRo
 				nTimeCount = -1;
 				for (int j = 0; j < grade.RecordList.Count; j++)
 				{
-					JyRecordStruct reCord = grade.RecordList[j];
+					JyRecordStruct record = grade.RecordList[j];
 					// 0.001 keeps a gap like 4.9999 minutes from truncating to 4. A row is
 					// reported when the real gap exceeds the nominal gap by more than a minute or
 					// falls short of it.
-					int tickCount = (time == DateTime.MaxValue) ? 0 : (int)((reCord.SampleTime - time).TotalMinutes + 0.001);
-					int cnt = (nTimeCount == -1) ? 0 : reCord.nTimeCount - nTimeCount;
+					int tickCount = (time == DateTime.MaxValue) ? 0 : (int)((record.SampleTime - time).TotalMinutes + 0.001);
+					int cnt = (nTimeCount == -1) ? 0 : record.nTimeCount - nTimeCount;
 					if (((tickCount > cnt + 1) || (tickCount < cnt)))
 					{
 						dr = Data.NewRow();
 						// If the first grade has no load it counts as level 0, otherwise numbering
 						// starts at 1. The same rule is used by the other tables.
 						dr[0] = (m_JyData[0].fQGrade < 0.001f) ? i : i + 1;
-						dr[1] = m_bIsGroundTest ? reCord.fQGrade * m_fBoardArea : reCord.fQGrade;
+						dr[1] = m_bIsGroundTest ? record.fQGrade * m_fBoardArea : record.fQGrade;
 						dr[2] = j + 1;
 						dr[3] = cnt;
 						dr[4] = tickCount;
 						Data.Rows.Add(dr);
 					}
-					time = reCord.SampleTime;
-					nTimeCount = reCord.nTimeCount;
+					time = record.SampleTime;
+					nTimeCount = record.nTimeCount;
 				}
 			}
 			return Data;
@@ -997,33 +997,33 @@ namespace BelreRo
 				JyGradeStruct grade = m_JyData[i];
 				for (int j = 0; j < grade.RecordList.Count; j++)
 				{
-					JyRecordStruct reCord = grade.RecordList[j];
+					JyRecordStruct record = grade.RecordList[j];
 					dr = dt.NewRow();
 					dr[0] = (m_JyData[0].fQGrade < 0.001f) ? i : i + 1;
-					dr[1] = m_bIsGroundTest ? reCord.fQGrade * m_fBoardArea : reCord.fQGrade;
-					dr[2] = reCord.fQ;
-					if (reCord.fP.HasValue)
+					dr[1] = m_bIsGroundTest ? record.fQGrade * m_fBoardArea : record.fQGrade;
+					dr[2] = record.fQ;
+					if (record.fP.HasValue)
 					{
-						dr[3] = reCord.fP;
+						dr[3] = record.fP;
 					}
-					dr[4] = reCord.SampleTime;
-					dr[5] = (time == DateTime.MaxValue) ? 0 : (int)((reCord.SampleTime - time).TotalMinutes + 0.001);
-					dr[6] = reCord.CreateTime;
+					dr[4] = record.SampleTime;
+					dr[5] = (time == DateTime.MaxValue) ? 0 : (int)((record.SampleTime - time).TotalMinutes + 0.001);
+					dr[6] = record.CreateTime;
 					for (int k = 0; k < 12; k++)
 					{
-						if (m_JyDataInfo.SensorDown[k] && reCord.fS[k].HasValue)
+						if (m_JyDataInfo.SensorDown[k] && record.fS[k].HasValue)
 						{
-							dr[string.Format("位移通道{0:D}↓", k + 1)] = reCord.fS[k];
+							dr[string.Format("位移通道{0:D}↓", k + 1)] = record.fS[k];
 						}
-						if (m_JyDataInfo.SensorUp[k] && reCord.fUpS[k].HasValue)
+						if (m_JyDataInfo.SensorUp[k] && record.fUpS[k].HasValue)
 						{
-							dr[string.Format("位移通道{0:D}↑", k + 1)] = reCord.fUpS[k];
+							dr[string.Format("位移通道{0:D}↑", k + 1)] = record.fUpS[k];
 						}
 					}
-					dr["平均位移"] = reCord.fSAverage;
-					dr["原始ID"] = reCord.nId;
+					dr["平均位移"] = record.fSAverage;
+					dr["原始ID"] = record.nId;
 					dt.Rows.Add(dr);
-					time = reCord.SampleTime;
+					time = record.SampleTime;
 				}
 			}
 			return dt;
@@ -1145,32 +1145,32 @@ namespace BelreRo
 			{
 				for (int j = 0; j < m_ChangedData[i].RecordList.Count; j++)
 				{
-					JyRecordStruct reCord = m_ChangedData[i].RecordList[j];
+					JyRecordStruct record = m_ChangedData[i].RecordList[j];
 					DataRow dr = dt.NewRow();
 					dr[0] = i;
 					// Versions are sorted by nId, so the lowest id is labelled as the original and
 					// every later one as modified.
 					dr[1] = (j == 0) ? "修改前" : "修改后";
-					dr[2] = m_bIsGroundTest ? reCord.fQGrade * m_fBoardArea : reCord.fQGrade;
-					dr[3] = reCord.fQ;
-					if (reCord.fP.HasValue)
+					dr[2] = m_bIsGroundTest ? record.fQGrade * m_fBoardArea : record.fQGrade;
+					dr[3] = record.fQ;
+					if (record.fP.HasValue)
 					{
-						dr[4] = reCord.fP;
+						dr[4] = record.fP;
 					}
-					dr[5] = reCord.SampleTime;
+					dr[5] = record.SampleTime;
 					for (int k = 0; k < 12; k++)
 					{
 						if (m_JyDataInfo.SensorDown[k])
 						{
-							dr[string.Format("位移通道{0:D}↓", k + 1)] = reCord.fS[k];
+							dr[string.Format("位移通道{0:D}↓", k + 1)] = record.fS[k];
 						}
-						if (m_JyDataInfo.SensorUp[k] && reCord.fUpS[k].HasValue)
+						if (m_JyDataInfo.SensorUp[k] && record.fUpS[k].HasValue)
 						{
-							dr[string.Format("位移通道{0:D}↑", k + 1)] = reCord.fUpS[k];
+							dr[string.Format("位移通道{0:D}↑", k + 1)] = record.fUpS[k];
 						}
 					}
-					dr["平均位移"] = reCord.fSAverage;
-					dr["原始ID"] = reCord.nId;
+					dr["平均位移"] = record.fSAverage;
+					dr["原始ID"] = record.nId;
 					dt.Rows.Add(dr);
 				}
 			}
@@ -1248,8 +1248,8 @@ namespace BelreRo
 							SaveChangeData(w);
 						}
 					}
-					// 水久性参数区
-					w.Write((int)260);	// 水久参数长度
+					// 永久性参数区
+					w.Write((int)260);	// 永久参数长度
 					w.Write(new byte[16]);
 					w.Write(GetBytes(projectName, 96));
 					w.Write(new byte[144]);
@@ -1421,16 +1421,16 @@ namespace BelreRo
 				for (int j = 0; j < m_JyData[i].RecordList.Count; j++)
 				{
 					int nChanged = 0;
-					JyRecordStruct reCord = m_JyData[i].RecordList[j];
+					JyRecordStruct record = m_JyData[i].RecordList[j];
 					foreach (JyChangedRecordStruct changed in m_ChangedData)
 					{
-						if (changed.nGrade == reCord.nGrade && changed.nIndex == reCord.nIndex)
+						if (changed.nGrade == record.nGrade && changed.nIndex == record.nIndex)
 						{
 							nChanged = 1;
 							break;
 						}
 					}
-					SaveOneSourceData(w, reCord, nChanged);
+					SaveOneSourceData(w, record, nChanged);
 				}
 			}
 		}
@@ -1441,40 +1441,40 @@ namespace BelreRo
 				int nChanged = 0;
 				for (int j = 1; j < m_ChangedData[i].RecordList.Count; j++)
 				{
-					JyRecordStruct reCord = m_ChangedData[i].RecordList[j - 1];
-					SaveOneSourceData(w, reCord, nChanged);
-					SaveOneSourceData(w, reCord, 0);
+					JyRecordStruct record = m_ChangedData[i].RecordList[j - 1];
+					SaveOneSourceData(w, record, nChanged);
+					SaveOneSourceData(w, record, 0);
 					nChanged = 1;
-					reCord = m_ChangedData[i].RecordList[j];
-					SaveOneSourceData(w, reCord, nChanged);
+					record = m_ChangedData[i].RecordList[j];
+					SaveOneSourceData(w, record, nChanged);
 				}
 			}
 		}
-		private void SaveOneSourceData(BinaryWriter w, JyRecordStruct reCord, int changeStatus)
+		private void SaveOneSourceData(BinaryWriter w, JyRecordStruct record, int changeStatus)
 		{
-			TimeSpan ts = reCord.SampleTime.ToUniversalTime() - new DateTime(1970, 1, 1);
+			TimeSpan ts = record.SampleTime.ToUniversalTime() - new DateTime(1970, 1, 1);
 			// Seconds since the 1970 UTC epoch, written as a 32-bit value. Times before the epoch
 			// or past Int32.MaxValue seconds are written as 0.
 			uint dt32 = (ts.TotalSeconds < 0) || (ts.TotalSeconds >= Int32.MaxValue) ? (uint)0 : (uint)ts.TotalSeconds;
 			w.Write(dt32);
 			w.Write((int)changeStatus);								// 修改状态 0未修改  1已修改
-			w.Write((int)reCord.nDirect);							// 加载方向，1加 0卸
-			w.Write((int)reCord.nGrade);							// 实测采样会出现连续的相同级
-			w.Write((int)(reCord.nIndex - 1));						// 同一级内各次加载记录指针，从0开始
-			w.Write((int)(reCord.fQGrade + 0.01f));					// 加载等级（理论荷载，先用负数，转换坐标时使用的是绝对值）
+			w.Write((int)record.nDirect);							// 加载方向，1加 0卸
+			w.Write((int)record.nGrade);							// 实测采样会出现连续的相同级
+			w.Write((int)(record.nIndex - 1));						// 同一级内各次加载记录指针，从0开始
+			w.Write((int)(record.fQGrade + 0.01f));					// 加载等级（理论荷载，先用负数，转换坐标时使用的是绝对值）
 			w.Write((int)0);										// 千斤顶ID，只有编号0
-			w.Write((int)(reCord.fQ + 0.01f));						// 实测荷载（kN，先用负数，转换坐标时使用的是绝对值）
+			w.Write((int)(record.fQ + 0.01f));						// 实测荷载（kN，先用负数，转换坐标时使用的是绝对值）
 			w.Write((double)0);										// 千斤顶行程
-			w.Write((double)(reCord.fP.HasValue ? reCord.fP.Value : 0)); // 压力传感器读数（实地试验为0，单位：MPa，先用负数）
+			w.Write((double)(record.fP.HasValue ? record.fP.Value : 0)); // 压力传感器读数（实地试验为0，单位：MPa，先用负数）
 			// Each channel slot holds the down value if present, else the up value, else 0. Down
 			// and up readings of one channel cannot both be stored.
-			for (int i = 0; i < reCord.fS.Length; i++)
+			for (int i = 0; i < record.fS.Length; i++)
 			{
 				double value = 0;
-				if (reCord.fS[i].HasValue)
-					value = reCord.fS[i].Value;
-				else if (reCord.fUpS[i].HasValue)
-					value = reCord.fUpS[i].Value;
+				if (record.fS[i].HasValue)
+					value = record.fS[i].Value;
+				else if (record.fUpS[i].HasValue)
+					value = record.fUpS[i].Value;
 				w.Write(value);
 			}
 		}
@@ -1519,26 +1519,26 @@ namespace BelreRo
 		}
 		private int GetTestMethodIndex(string method)
 		{
-			string[] temp1 = new string[]{ "桩基慢速维持荷载法", "桩基快速维持荷载法", "复合地基试验", "基岩试验", "自定义试验",
+			string[] methodNames = new string[]{ "桩基慢速维持荷载法", "桩基快速维持荷载法", "复合地基试验", "基岩试验", "自定义试验",
 				"冻土慢速试验", "冻土快速试验", "平板载荷试验", "岩石锚杆试验", "抗拔试验", "桩基快速维持荷载法(广东版)",
 				"平板载荷试验(广东版)", "桩基快速维持荷载法(江苏版)", "桩基慢速维持荷载法(江苏版)", "桩基慢速维持荷载法(河北版)",
 				"桩基快速维持荷载法(河北版)", "抗拔试验(河北版)", "桩基快速维持荷载法(湖北版)", "抗拔试验(湖北版)", "平板载荷试验(湖北版)"
 			};
 
-			string[] temp2 = new string[] {"行标慢速", "行标快速", "行标复合", "行标岩基", "自定义",
+			string[] shortNames = new string[] {"行标慢速", "行标快速", "行标复合", "行标岩基", "自定义",
 				"冻土慢速试验", "冻土快速试验", "国标平板", "岩石锚杆", "行标抗拔", "广东快速",
 				"广东平板", "江苏快速", "江苏慢速", "河北慢速", "河北快速", "河北抗拔", "湖北验收",
 				"湖北抗拔", "湖北平板"
 			};
-			for (int i = 0; i < temp1.Length; i++)
+			for (int i = 0; i < methodNames.Length; i++)
 			{
 				// The full names are tried first, then the short forms. The first prefix match
 				// wins. An unmatched method gives 100.
-				if (method.StartsWith(temp1[i])) return i;
+				if (method.StartsWith(methodNames[i])) return i;
 			}
-			for (int i = 0; i < temp2.Length; i++)
+			for (int i = 0; i < shortNames.Length; i++)
 			{
-				if (method.StartsWith(temp2[i])) return i;
+				if (method.StartsWith(shortNames[i])) return i;
 			}
 			return 100;
 		}
@@ -1921,27 +1921,27 @@ namespace BelreRo
 					m_fYMin = Math.Min(m_Doc.JyDataInfo.fSMin, 0);
 					m_fYMax = Math.Max(m_Doc.JyDataInfo.fSMax, 0);
 				}
-				float temp1 = m_fYMax - m_fYMin;
+				float fYSpan = m_fYMax - m_fYMin;
 				// Rounds the Y span up. A span under 5 goes to the next whole number (3.2 becomes
 				// 4). A span under 20 gets 20% headroom, truncated (12 becomes 14). A larger span
 				// goes up to a multiple of 5 (23 becomes 25).
-				if (temp1 < 5.00001f)
-					temp1 = (int)(temp1 - 0.00001f) + 1.0f;
-				else if (temp1 < 20.00001f)
-					temp1 = (int)(temp1 * 1.2f);
+				if (fYSpan < 5.00001f)
+					fYSpan = (int)(fYSpan - 0.00001f) + 1.0f;
+				else if (fYSpan < 20.00001f)
+					fYSpan = (int)(fYSpan * 1.2f);
 				else
-					temp1 = (int)((temp1 - 0.00001) / 5.0 + 1.0) * 5;
+					fYSpan = (int)((fYSpan - 0.00001) / 5.0 + 1.0) * 5;
 				// The range is extended away from zero. A range crossing zero is floored at the
 				// bottom, and then kept above the data maximum.
 				if (m_fYMin >= 0)
-					m_fYMax = m_fYMin + temp1;
+					m_fYMax = m_fYMin + fYSpan;
 				else if (m_fYMax <= 0)
-					m_fYMin = m_fYMax - temp1;
+					m_fYMin = m_fYMax - fYSpan;
 				else
 				{
 					m_fYMin = (float)Math.Floor(m_fYMin);
-					float temp2 = m_fYMin + temp1;
-					m_fYMax = temp2 > m_fYMax ? temp2 : temp2 + 1.0f;
+					float fYEnd = m_fYMin + fYSpan;
+					m_fYMax = fYEnd > m_fYMax ? fYEnd : fYEnd + 1.0f;
 				}
 			}
 			protected PointF GetZeroPoint()
@@ -1975,14 +1975,14 @@ namespace BelreRo
 			protected override void DrawCurve(Graphics Graphics)
 			{
 				int count = m_Doc.JyDataInfo.nGradeCount;
-				int temp = m_Doc.JyDataInfo.nLoadGradeCount;
+				int nLoadCount = m_Doc.JyDataInfo.nLoadGradeCount;
 				PointF Org = GetZeroPoint();
 				PointF Org2;
 				RectangleF r;
 				for (int i = 0; i < count; i++)//绘图-正线
 				{
 					Org2 = GetGradePoint(i);//求点
-					if (i < temp) Graphics.DrawLine(m_PenLoad, Org, Org2); else Graphics.DrawLine(m_PenUnload, Org, Org2);//绘线
+					if (i < nLoadCount) Graphics.DrawLine(m_PenLoad, Org, Org2); else Graphics.DrawLine(m_PenUnload, Org, Org2);//绘线
 					Org = Org2;
 				}
 				r = new RectangleF();
@@ -2142,10 +2142,10 @@ namespace BelreRo
 				float right = Org.X - size.Width / 2;
 				float left = m_rcCurve.Left;
 				// 加载时间
-				List<short> temp = new List<short>();
-				temp.InsertRange(0, m_Doc.JyDataInfo.LoadTimeList);
-				temp.Add((short)m_fXMax);
-				foreach (short TimeCount in temp)
+				List<short> timeList = new List<short>();
+				timeList.InsertRange(0, m_Doc.JyDataInfo.LoadTimeList);
+				timeList.Add((short)m_fXMax);
+				foreach (short TimeCount in timeList)
 				{
 					// Labels are drawn only up to half the maximum, and only where they overlap
 					// neither the previous label nor the maximum label.
@@ -2166,7 +2166,7 @@ namespace BelreRo
 				// 刻度
 				float fOrgY = m_bIsUp ? m_rcCurve.Bottom : m_rcCurve.Top;
 				float fEndY = m_bIsUp ? fOrgY + m_Style.fLongScale : fOrgY - m_Style.fLongScale;
-				foreach (short TimeCount in temp)
+				foreach (short TimeCount in timeList)
 				{
 					if (TimeCount > m_fXMax + 0.01f) continue;
 					if (TimeCount < m_fXMin + 0.01f) continue;
@@ -2241,7 +2241,7 @@ namespace BelreRo
 				base.CalcMaxMinValue();
 				m_fXMin = 1.0f;
 				m_fXMax = 2.0f;
-				int temp = Int32.MaxValue;
+				int nMinTime = Int32.MaxValue;
 				for (int i = 0; i < m_Doc.JyData.Count; i++)
 				{
 					JyGradeStruct grade = m_Doc.JyData[i];
@@ -2249,14 +2249,14 @@ namespace BelreRo
 					{
 						if (grade.RecordList[j].nTimeCount > 0)
 						{
-							temp = Math.Min(grade.RecordList[j].nTimeCount, temp);
+							nMinTime = Math.Min(grade.RecordList[j].nTimeCount, nMinTime);
 							break;
 						}
 					}
 				}
 				// Without any positive sample time the axis falls back to 1 to 2 minutes.
-				if (temp == Int32.MaxValue) return;
-				m_fXMin = temp;
+				if (nMinTime == Int32.MaxValue) return;
+				m_fXMin = nMinTime;
 				// The axis runs to twice the longest grade duration, so the labelled half holds
 				// the data.
 				m_fXMax = m_Doc.JyDataInfo.nGradeTimeMax * 2;
@@ -2376,8 +2376,8 @@ namespace BelreRo
 				}
 				else
 				{
-					double temp = (Math.Log10(xValue) - Math.Log10(m_fXMin)) / xZL;
-					point.X = m_rcCurve.Left + fWidth * (float)temp;
+					double logRatio = (Math.Log10(xValue) - Math.Log10(m_fXMin)) / xZL;
+					point.X = m_rcCurve.Left + fWidth * (float)logRatio;
 				}
 				float fValue = (yValue - m_fYMin) / yZL;
 				point.Y = m_bIsUp ? m_rcCurve.Bottom - fHeight * fValue : m_rcCurve.Top + fHeight * fValue;
@@ -2401,9 +2401,9 @@ namespace BelreRo
 				double maxValue = m_Doc.JyDataInfo.fQMax;
 				// The axis starts half a log span below that load. Loads 100 and 1000 span 1
 				// decade, so XMin = 10^1.5 ≈ 31.6.
-				double temp1 = (Math.Log10(maxValue) - Math.Log10(minValue)) / 2;
-				double temp2 = Math.Log10(minValue) - temp1;
-				m_fXMin = (float)Math.Pow(10, temp2);
+				double halfLogSpan = (Math.Log10(maxValue) - Math.Log10(minValue)) / 2;
+				double logXMin = Math.Log10(minValue) - halfLogSpan;
+				m_fXMin = (float)Math.Pow(10, logXMin);
 			}
 			protected override void DrawGrid(Graphics Graphics)
 			{
