@@ -374,7 +374,7 @@ namespace BelreRo
 					// of the test, whatever time it recorded.
 					if (temp.nGrade == 0 && temp.nIndex == 1)
 					{
-						temp.nTimeCount = (short)0;
+						temp.nTimeCount = 0;
 					}
 					for (int i = 0; i < 12; i++)
 					{
@@ -401,7 +401,7 @@ namespace BelreRo
 								// An up channel counts as present if any row has a value for it,
 								// the opposite rule from the down channels.
 								m_JyDataInfo.SensorUp[i] = true;
-								temp.fUpSAverage += (float)temp.fUpS[i].Value;
+								temp.fUpSAverage += temp.fUpS[i].Value;
 								ucount++;
 							}
 						}
@@ -566,13 +566,13 @@ namespace BelreRo
 				{
 					// Both casts must match the column types exactly. Any failure resets the doc
 					// to a pile test with an area of 1.
-					m_bIsGroundTest = ((byte)basicInfo["IsGroundTest"] == 1) ? true : false;
+					m_bIsGroundTest = (byte)basicInfo["IsGroundTest"] == 1;
 					m_fBoardArea = (float)basicInfo["BoardArea"];
 				}
 				catch
 				{
 					m_bIsGroundTest = false;
-					m_fBoardArea = (float)1.0;
+					m_fBoardArea = 1.0f;
 				}
 			}
 		}
@@ -675,8 +675,8 @@ namespace BelreRo
 						Row[4] = (byte)(loadColumnCount + i - 1);
 						Row[5] = j + 1;
 						Row[6] = (short)nTime;
-						Row[7] = (float)fLoad;
-						Row[8] = (float)fLoad;
+						Row[7] = fLoad;
+						Row[8] = fLoad;
 						Row[10] = unloadData.Rows[j][i];
                         Row[22] = Row[10];
 						Row[23] = loadTime;
@@ -1325,8 +1325,8 @@ namespace BelreRo
 			w.Write(pileParam.TestTime);
 			string strParam = GetParamFromXML("试验方法");
 			w.Write(GetTestMethodIndex(strParam));
-			w.Write((int)sourceDataCount);
-			w.Write((int)changeDataCount);
+			w.Write(sourceDataCount);
+			w.Write(changeDataCount);
 
 			// Units after a space or the unit letter are cut off before parsing. "2000 kN" gives
 			// 2000. An empty or non-numeric value makes float.Parse throw, and MakeJycFile does
@@ -1340,14 +1340,14 @@ namespace BelreRo
 			if (string.IsNullOrEmpty(strParam)) strParam = GetParamFromXML("前两次加载等级");
 			// The file stores this count zero-based, so a value of 2 is written as 1.
 			w.Write(Int32.Parse(strParam) - 1);
-			for (int i = 0; i < pileParam.LoadSampleGap.Length; i++) w.Write((int)pileParam.LoadSampleGap[i]); // 加载分级时间设置
-			for (int i = 0; i < pileParam.UnloadSampleGap.Length; i++) w.Write((int)pileParam.UnloadSampleGap[i]); // 卸载分级时间设置
-			for (int i = 0; i < pileParam.ChannelUsed.Length; i++) w.Write((int)pileParam.ChannelUsed[i]); // 位移通道
+			for (int i = 0; i < pileParam.LoadSampleGap.Length; i++) w.Write(pileParam.LoadSampleGap[i]); // 加载分级时间设置
+			for (int i = 0; i < pileParam.UnloadSampleGap.Length; i++) w.Write(pileParam.UnloadSampleGap[i]); // 卸载分级时间设置
+			for (int i = 0; i < pileParam.ChannelUsed.Length; i++) w.Write(pileParam.ChannelUsed[i]); // 位移通道
 			w.Write((int)0);			// 数字油表
 			w.Write((int)1);			// 最大预估荷载档位
 			strParam = GetParamFromXML("千斤顶内径").Split(new char[] { ' ', 'm' })[0];
 			// A missing jack diameter is written as 0 rather than parsed.
-			if (!string.IsNullOrEmpty(strParam)) w.Write((int)Int32.Parse(strParam)); else w.Write((int)0);
+			if (!string.IsNullOrEmpty(strParam)) w.Write(Int32.Parse(strParam)); else w.Write((int)0);
 			strParam = GetParamFromXML("千斤顶数量");
 			w.Write(Int32.Parse(strParam));
 			w.Write((int)0);			// 网络传输设置
@@ -1390,7 +1390,7 @@ namespace BelreRo
 			// Unlike the other blocks, this length covers only the 512 bytes written after it. The
 			// remaining fields of this method add up to exactly 512.
 			w.Write((int)512);	// 自己约定
-			w.Write(new byte[] { (byte)5, (byte)0, (byte)1, (byte)0 });
+			w.Write(new byte[] { 5, 0, 1, 0 });
 			DateTime time = m_JyData[0].RecordList[0].SampleTime;
 			w.Write((short)time.Year);
 			// The file expects fields in this order: day before month, minute before hour, then a
@@ -1457,7 +1457,7 @@ namespace BelreRo
 			// or past Int32.MaxValue seconds are written as 0.
 			uint dt32 = (ts.TotalSeconds < 0) || (ts.TotalSeconds >= Int32.MaxValue) ? (uint)0 : (uint)ts.TotalSeconds;
 			w.Write(dt32);
-			w.Write((int)changeStatus);								// 修改状态 0未修改  1已修改
+			w.Write(changeStatus);									// 修改状态 0未修改  1已修改
 			w.Write((int)record.nDirect);							// 加载方向，1加 0卸
 			w.Write((int)record.nGrade);							// 实测采样会出现连续的相同级
 			w.Write((int)(record.nIndex - 1));						// 同一级内各次加载记录指针，从0开始
@@ -2059,11 +2059,11 @@ namespace BelreRo
 					{
 						// The position assumes the X axis starts at 0, which the base
 						// CalcMaxMinValue sets.
-						Org.X = m_rcCurve.Left + fLength * (float)fGrade / m_fXMax;
+						Org.X = m_rcCurve.Left + fLength * fGrade / m_fXMax;
 						strLabel = string.Format("{0:F0}", fGrade);
 						Graphics.DrawString(strLabel, m_FontScale, Brush, Org, StringFormat);
 						// 刻度
-						fValue[i + 1] = (float)fGrade;
+						fValue[i + 1] = fGrade;
 					}
 				}
 				Brush.Dispose();
@@ -2076,7 +2076,7 @@ namespace BelreRo
 					float fGrade = m_Doc.JyData[i].fQGrade;
 					if (fGrade > 0)
 					{
-						float fScaleX = m_rcCurve.Left + fLength * (float)fGrade / m_fXMax;
+						float fScaleX = m_rcCurve.Left + fLength * fGrade / m_fXMax;
 						Graphics.DrawLine(m_PenCoordinate, fScaleX, fOrgY, fScaleX, fEndY);
 					}
 				}
@@ -2153,7 +2153,6 @@ namespace BelreRo
 					if (TimeCount < m_fXMin - 0.01f) continue;
 					Org.X = GetPointF(TimeCount, 0).X;
 					strLabel = string.Format("{0:D}", TimeCount);
-					size = System.Windows.Forms.TextRenderer.MeasureText(strLabel, m_FontScale);
 					size = System.Windows.Forms.TextRenderer.MeasureText(strLabel, m_FontScale);
 					if (Org.X - size.Width / 2 > left + 1 && (Org.X + size.Width / 2 < right - 1))
 					{
@@ -2626,10 +2625,10 @@ namespace BelreRo
 				w.Write(this.fCoordinateYMin);
 				w.Write(this.fCoordinateYMax);
 				w.Write(this.nReserve);
-				for (int i = 0; i < LoadSampleGap.Length; i++) w.Write((int)LoadSampleGap[i]);
-				for (int i = 0; i < UnloadSampleGap.Length; i++) w.Write((int)UnloadSampleGap[i]);
-				for (int i = 0; i < ChannelUsed.Length; i++) w.Write((int)ChannelUsed[i]);
-				for (int i = 0; i < ChannelCalc.Length; i++) w.Write((int)ChannelCalc[i]);
+				for (int i = 0; i < LoadSampleGap.Length; i++) w.Write(LoadSampleGap[i]);
+				for (int i = 0; i < UnloadSampleGap.Length; i++) w.Write(UnloadSampleGap[i]);
+				for (int i = 0; i < ChannelUsed.Length; i++) w.Write(ChannelUsed[i]);
+				for (int i = 0; i < ChannelCalc.Length; i++) w.Write(ChannelCalc[i]);
 				w.Write(this.MZNo);
 			}
 		}
