@@ -386,7 +386,7 @@ namespace BelreRo
                     //写入测试夹角
                     w.Write((int)Angle);
                     //写入是否为方桩
-                    w.Write((byte)(isquare));
+                    w.Write(isquare);
                     //写入当前测试参数-采点间隔
                     w.Write((byte)(Step * 2 / 25));
                     // Only the first section's zero time is written in the header. CreateSbDoc
@@ -418,9 +418,9 @@ namespace BelreRo
                         w.Write(sec.SampleInterval);
                         // 512 samples give 0, 1024 give 1, and 2048 or more are clamped to 2.
                         // Fewer than 512 wraps to 255 in the byte cast and is also clamped to 2.
-                        byte gain = (byte)(sec.SampleLength / 512 - 1);
-                        gain = gain < 2 ? gain : (byte)2;
-                        w.Write(gain);
+                        byte lengthIndex = (byte)(sec.SampleLength / 512 - 1);
+                        lengthIndex = lengthIndex < 2 ? lengthIndex : (byte)2;
+                        w.Write(lengthIndex);
                         w.Write((byte)(sec.Step * 2 / 25));
                         // The value is 1 when the depths run from deep to shallow, or when first
                         // and last are equal, and 0 when depth increases.
@@ -434,9 +434,9 @@ namespace BelreRo
                             w.Write(numStr);
                             w.Write(new byte[8 - numStr.Length]);//补足总长度
                             w.Write(sec.SampleInterval);
-                            gain = (byte)(nd.Data.Length / 512 - 1);
-                            gain = gain < 2 ? gain : (byte)2;
-                            w.Write(gain);
+                            lengthIndex = (byte)(nd.Data.Length / 512 - 1);
+                            lengthIndex = lengthIndex < 2 ? lengthIndex : (byte)2;
+                            w.Write(lengthIndex);
                             w.Write(nd.EllipsisTime);
                             w.Write(1);//测点平均次数
                             w.Write((byte)0);//跳波信号识别
