@@ -8,12 +8,12 @@ using Xunit;
 namespace BelreRo.Tests
 {
     /// <summary>
-    /// One test for each job of JOBS.md, through its public calls.
+    /// One test for each use of the library, through its public calls.
     /// </summary>
     public class JobTests
     {
         [Fact]
-        public void J1_LowStrainRecordToJson()
+        public void LowStrainRecordToJson()
         {
             DataSet two = new DataSet();
             two.Tables.Add(Tables.DcBasic());
@@ -39,7 +39,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void J2_LowStrainSssFile()
+        public void LowStrainSssFile()
         {
             byte[] sss = new DcDoc(Tables.DcBasic(), Tables.DcChannels(0, 3, 4)).MakeSssFile();
 
@@ -54,7 +54,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void J3_LowStrainCurveImage()
+        public void LowStrainCurveImage()
         {
             DcDoc doc = new DcDoc(Tables.DcBasic(), Tables.DcChannels(0, 3, 4), Tables.DcResult(4));
             doc.ImageWidth = 400;
@@ -68,7 +68,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void J4_StaticLoadFromDetailTable()
+        public void StaticLoadFromDetailTable()
         {
             DataTable gather = new JyDoc(Tables.JyTest()).MakeGatherTable();
 
@@ -85,7 +85,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void J5_StaticLoadFromLoadAndUnloadTables()
+        public void StaticLoadFromLoadAndUnloadTables()
         {
             DataTable load = Tables.JyGrades(new[] { 0, 5, 10 }, new[] { 200f, 400f },
                 new[] { new float?[] { 0.5f, 1.6f }, new float?[] { 0.8f, 2.0f }, new float?[] { 1.0f, null } });
@@ -106,7 +106,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void J6_StaticLoadDataChecks()
+        public void StaticLoadDataChecks()
         {
             DataTable table = Tables.JyTest();
             // Grade 1's third reading (minute 15) is taken 3 minutes late.
@@ -133,7 +133,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void J7_StaticLoadCurves()
+        public void StaticLoadCurves()
         {
             DataTable table = Tables.JyTest(true);
             foreach (DataRow r in table.Rows) r["U1"] = (float)r["SAverage"] / 2;
@@ -152,7 +152,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void J8_StaticLoadReportTables()
+        public void StaticLoadReportTables()
         {
             DataTable table = Tables.JyTest();
             // An edit of grade 2's second reading: the higher Id stands.
@@ -178,7 +178,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void J9_JycFileWrittenAndReadBack()
+        public void JycFileWrittenAndReadBack()
         {
             JyDoc doc = new JyDoc(Tables.JyTest(), Tables.JyBasic(Tables.SourceParam, false, 1f));
 
@@ -198,7 +198,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void J10_GroundTestSwitchesBetweenKNAndKPa()
+        public void GroundTestSwitchesBetweenKNAndKPa()
         {
             JyDoc doc = new JyDoc(Tables.JyTest());
 
@@ -213,7 +213,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void J11_KsFit()
+        public void KsFit()
         {
             KsDoc records = new KsDoc(Tables.KsRecords());
             KsDoc grades = new KsDoc(Tables.KsGrades(), 2);
@@ -233,7 +233,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void J12_KsImage()
+        public void KsImage()
         {
             KsDoc doc = new KsDoc(Tables.KsGrades(), 2);
             doc.ImageWidth = 720;
@@ -247,7 +247,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void J13_SonicRecordToJson()
+        public void SonicRecordToJson()
         {
             DataTable sections = Tables.SbSections();
             Tables.AddSection(sections, 1, "AB", 0, 500, 0, 250);
@@ -267,7 +267,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void J14_SonicImages()
+        public void SonicImages()
         {
             DataTable sections = Tables.SbSections();
             Tables.AddSection(sections, 1, "AB", 0, 0, 250, 500);
@@ -285,7 +285,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void J15_SonicSbeFile()
+        public void SonicSbeFile()
         {
             DataTable sections = Tables.SbSections();
             Tables.AddSection(sections, 1, "AB", 0, 0, 250);
@@ -317,7 +317,7 @@ namespace BelreRo.Tests
         }
 
         [Fact]
-        public void J16_LeastSquareFit()
+        public void LeastSquareFit()
         {
             double[] x = { 0, 1, 2, 3, 4 };
             double[] y = { 1, 3.5, 7, 11.5, 17 };     // 1 + 2x + 0.5x²

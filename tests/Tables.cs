@@ -7,7 +7,7 @@ using System.Text;
 namespace BelreRo.Tests
 {
     /// <summary>
-    /// Builds the input tables the way a caller does, with the column types of JOBS.md.
+    /// Builds the input tables the way a caller does, with the column types the README lists.
     /// </summary>
     internal static class Tables
     {
