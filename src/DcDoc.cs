@@ -1288,10 +1288,7 @@ namespace BelreRo
                 // pile_exp.
                 for (j = i; j < length; j++)
                 {
-                    eps = data[j];
-                    eps *= pile_exp;
-
-                    data[j] = eps;
+                    data[j] *= pile_exp;
                 }
                 for (i = 0; i < ftemp.Length; i++)
                 {
